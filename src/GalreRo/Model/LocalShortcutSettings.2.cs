@@ -1,0 +1,22 @@
+using GalreRo.Service;
+
+
+namespace GalreRo.Model
+{
+	public enum AppleDevice
+	{
+		Default,
+		Phone4,
+		Phone5,
+		Phone6,
+		Phone6Plus,
+		Pad,
+	}
+
+	public enum BottomSpacing
+	{
+		None,
+		Nav,
+		Custom,
+	}
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+
+namespace GalreRo.Service
+{
+  public class User
+  {
+    public const string GLOBAL_SALT = "quaratia";
+
+    public static string GetHashForClearPass(string clearPassword)
+    {
+      return ByteArrayToHexString(SHA512.Create().ComputeHash(Encoding.UTF8.GetBytes(GLOBAL_SALT + clearPassword)));
+    }
+
+    private static string ByteArrayToHexString(byte[] bytes)
+    {
+      return bytes.Aggregate("", (current, b) => current + $"{b:x2}");
+    }
+
+    public static string Encrypt(string toEncrypt)
+    {
+      using (TripleDES provider = GetProvider())
+      {
+        ICryptoTransform cryptoTransform = provider.CreateEncryptor();
+        byte[] bytes = Encoding.UTF8.GetBytes(toEncrypt);
+        return Convert.ToBase64String(cryptoTransform.TransformFinalBlock(bytes, 0, bytes.Length));
+      }
+    }
+    
+    private static TripleDES GetProvider()
+    {
+      using (MD5CryptoServiceProvider cryptoServiceProvider = new MD5CryptoServiceProvider())
+      {
+        cryptoServiceProvider.ComputeHash(Encoding.UTF8.GetBytes(""));
+        TripleDESCryptoServiceProvider cryptoServiceProvider1 = new TripleDESCryptoServiceProvider();
+        ((SymmetricAlgorithm) cryptoServiceProvider1).Key = ((HashAlgorithm) cryptoServiceProvider).ComputeHash(Encoding.UTF8.GetBytes(""));        
+        
+        ((SymmetricAlgorithm) cryptoServiceProvider1).IV = BitConverter.GetBytes(-2342334238429342342L);
+        ((SymmetricAlgorithm) cryptoServiceProvider1).Mode = CipherMode.ECB;
+        ((SymmetricAlgorithm) cryptoServiceProvider1).Padding = PaddingMode.PKCS7;
+        return cryptoServiceProvider1;
+      }
+    }
+  }
+}
