@@ -8,7 +8,8 @@ namespace GalreRo.Service
     {
         private static string _Server;
         
-        public const string SHARE_QUARATIA_COM = "https://portal.prototypes.example";
+        // QUARATIA_CLOUD_URL, when set, points the cloud portal at another host.
+        public static readonly string SHARE_QUARATIA_COM = Environment.GetEnvironmentVariable("QUARATIA_CLOUD_URL") ?? "https://portal.prototypes.example";
         public const string AX_SHORTCUT_SERVER = "links.prototypes.example";
         public const string AX_PROTOCOL = "https";
 

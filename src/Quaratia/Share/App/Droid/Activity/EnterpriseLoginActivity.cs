@@ -6,7 +6,6 @@ using Android.Content.PM;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Quaratia.Share.App.Droid.Misc;
 using Microsoft.AppCenter.Crashes;
 using Xamarin.Auth;
 

@@ -171,12 +171,11 @@ namespace Quaratia.Share.App.Droid.Activity
                         dialog.Dismiss();
 
                         // hide soft input
-                        if (CurrentFocus != null)
+                        var focused = CurrentFocus;
+                        if (focused != null)
                         {
-                            // Focus is cleared before the window token is read; CurrentFocus may
-                            // be null by then.
-                            CurrentFocus.ClearFocus();
-                            (GetSystemService(InputMethodService) as InputMethodManager)?.HideSoftInputFromWindow(CurrentFocus.WindowToken, 0);
+                            focused.ClearFocus();
+                            (GetSystemService(InputMethodService) as InputMethodManager)?.HideSoftInputFromWindow(focused.WindowToken, 0);
                         }
                     };
                 }

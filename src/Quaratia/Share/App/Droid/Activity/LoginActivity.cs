@@ -105,7 +105,7 @@ namespace Quaratia.Share.App.Droid.Activity
                 {
                     // The cloud screen always logs in against the fixed cloud portal with no auth
                     // token.
-                    await DoLogin(email.Text, password, "https://portal.example", null);
+                    await DoLogin(email.Text, password, RequestBuilder.SHARE_QUARATIA_COM, null);
                 };
             }
             catch (Exception ex)

@@ -153,7 +153,7 @@ namespace Quaratia.Share.App.Droid.Activity
 					}
 					if ( !_IsExpo )
 					{
-						var pageName = SitemapManager.StripUrlFromPath( url, _IsCloud, _TargetPrototypeId );
+						var pageName = SitemapManager.StripUrlFromPath( url, _IsCloud, _TargetPrototypeId, true );
 						var position = _Adapter.GetUrlPosition( pageName );
 						_Adapter.SetSelectedPosition( position );
 					}

@@ -35,7 +35,7 @@ namespace Quaratia.Share.App.Droid.Activity
             ValdeRo.Started = false;
             // No saved session opens the login screen; any saved session goes directly to the main
             // activity.
-            if (type == SessionType.Null)
+            if (type == SessionType.None)
             {
                 StartActivity(typeof(LoginActivity));
             }

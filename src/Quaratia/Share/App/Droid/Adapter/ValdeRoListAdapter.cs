@@ -13,7 +13,6 @@ using Android.Gestures;
 using Quaratia.Share.App.Droid.Utilities;
 using GalreRo.Model;
 using Quaratia.Share.App.Droid.Resources;
-using Quaratia.Share.App.Droid.Entity;
 using Android.Views.Animations;
 using Android.Support.V4.App;
 

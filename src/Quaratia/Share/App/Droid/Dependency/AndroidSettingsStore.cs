@@ -9,6 +9,8 @@ using GalreRo.Model;
 using GalreRo.Service;
 using Xamarin.Auth;
 
+[assembly: Xamarin.Forms.Dependency(typeof(Quaratia.Share.App.Droid.Dependency.AndroidSettingsStore))]
+
 namespace Quaratia.Share.App.Droid.Dependency
 {
     /// <summary>
@@ -49,7 +51,7 @@ namespace Quaratia.Share.App.Droid.Dependency
             var editor = prefs.Edit();
             // Any non-empty server other than the standard one is treated as enterprise and kept
             // in a most-recent-first list of at most 5.
-            if (server.Any() && server != ValdeRo.STANDARD_SERVER)
+            if (server.Any() && server != RequestBuilder.SHARE_QUARATIA_COM)
             {
                 // Android string sets have no order, so the most-recent-first ordering built here
                 // is not guaranteed to come back the same way when read.

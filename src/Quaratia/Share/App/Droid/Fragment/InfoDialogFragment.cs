@@ -81,7 +81,7 @@ namespace Quaratia.Share.App.Droid.Fragment
             // Clears any listener the recycled button had before state is set below.
             download.SetOnClickListener(null);
             download.Clickable = true;
-            var settings = LocalData.LoadLocalSettings(_Item.TargetPrototypeId);
+            ShortcutSettings settings = LocalData.LoadLocalSettings(_Item.TargetPrototypeId);
             if (_IsCloud)
             {
                 if (settings != null) //We've already downloaded this targetPrototypeId, but we may not have a cloudsettings

@@ -1,3 +1,4 @@
+using GalreRo;
 using Model = GalreRo.Model;
 
 namespace Quaratia.Share.App.Droid.Utilities

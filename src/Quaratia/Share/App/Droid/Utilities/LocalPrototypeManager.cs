@@ -110,7 +110,7 @@ namespace Quaratia.Share.App.Droid.Utilities
             }
         }
 
-        public static void ShowTimeoutMessage(Activity activity)
+        public static void ShowTimeoutMessage(Android.App.Activity activity)
         {
             var builder = AndroidController.GetAlertBuilder(activity);
 
@@ -258,7 +258,7 @@ namespace Quaratia.Share.App.Droid.Utilities
         /// activity and dialog are optional and are only used to dismiss a progress dialog on the
         /// UI thread.
         /// </summary>
-        public static void Delete(Guid prototypeId, Activity activity = null, Android.App.ProgressDialog dialog = null)
+        public static void Delete(Guid prototypeId, Android.App.Activity activity = null, Android.App.ProgressDialog dialog = null)
         {
             var info = GetAndroidDownloadInfo(prototypeId);
             if (LocalManager.TryRemoveDownload(prototypeId))

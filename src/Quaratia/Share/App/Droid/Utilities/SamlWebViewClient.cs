@@ -102,7 +102,7 @@ namespace Quaratia.Share.App.Droid.Utilities
                     _UserId = queryParams[USER_ID_KEY];
                 }
 
-                Task<bool> setAuthTokenTask = GalreRo.Service.ValdeRo.SetCookie(_AuthToken, _Email, _Password, _UserId, _Server, _AutoLogin, true);
+                Task<bool> setAuthTokenTask = GalreRo.Service.ValdeRo.SetCookie(_AuthToken, _Email, _Password, _UserId, _Server, _AutoLogin, true, "");
                 // Blocks the WebView callback thread until the cookie call finishes, because the
                 // override must return its decision synchronously.
                 System.Threading.Tasks.Task.WaitAll(setAuthTokenTask);
