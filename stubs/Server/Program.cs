@@ -49,7 +49,7 @@ async Task<IResult> Login(HttpRequest request)
     var user = data.Users().FirstOrDefault(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase));
     if (user != null && user.Sso)
     {
-        return Results.Json(new { success = true, message = "saml login", redirecturl = Base(request) + "/sso/login?idp=quaratia", userId = user.Id });
+        return Results.Json(new { success = true, message = "saml login", redirecturl = Base(request) + "/sso/login?idp=quaratia", userId = user.Id, serverVersion = version.ToString() });
     }
     if (user == null || await Field(request, "loginPassword") != user.Hash)
     {

@@ -70,7 +70,6 @@ namespace Quaratia.Tests
         [Fact]
         public void LocalDataSavesAndLoadsLocalAndCloudSettings()
         {
-            _ = InProcess.DataDir;
             LocalData.InitPaths(Guid.NewGuid());
             var id = Guid.NewGuid();
             LocalData.Save(new LocalShortcutSettings("LOC1") { Name = "Local one", TargetPrototypeId = id, ResourceDirVersion = 3700, HideStatusBar = true });
@@ -92,7 +91,6 @@ namespace Quaratia.Tests
         [Fact]
         public void CleanupRemovesLeftoversAndKeepsWhatIsSaved()
         {
-            _ = InProcess.DataDir;
             LocalData.InitPaths(Guid.NewGuid());
             Guid saved = Guid.NewGuid(), leftoverZip = Guid.NewGuid(), orphan = Guid.NewGuid();
             LocalData.Save(new LocalShortcutSettings("KEEP") { Name = "Kept", TargetPrototypeId = saved });

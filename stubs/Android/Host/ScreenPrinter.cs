@@ -65,7 +65,7 @@ namespace Android.Host
                     return;
                 case AlertDialog alert:
                     var buttons = alert.Buttons.Select(b => $"[{b.Key.ToString().ToLowerInvariant()}: {b.Value.Button.Text}]");
-                    screen.AppendLine($"dialog: \"{alert.Title}\" \"{alert.Message}\" {string.Join(" ", buttons)}".Replace(" \"\" ", " ").Replace(" \"\" ", " "));
+                    screen.AppendLine("dialog:" + (alert.Title != null ? $" title=\"{alert.Title}\"" : "") + (alert.Message != null ? $" message=\"{alert.Message}\"" : "") + " " + string.Join(" ", buttons));
                     break;
                 default:
                     screen.AppendLine("dialog:");

@@ -52,18 +52,11 @@ namespace Quaratia.Share.App.Droid.Utilities
             string suffix;
             if (isCloud)
             {
-                var objectKeyIndex = path.LastIndexOf('/');
                 var urlParamsIndex = path.IndexOf('?');
-                // Keeps the text after the last '/'. For "a/b/page.html?x=1" this gives
-                // "page.html?x=1".
+                // Keeps the text after the last '/' before any query. For "a/b/page.html?x=1" this
+                // gives "page.html?x=1"; the query is cut below.
+                var objectKeyIndex = (urlParamsIndex > -1 ? path.Remove(urlParamsIndex) : path).LastIndexOf('/');
                 suffix = path.Remove(0, objectKeyIndex + 1);
-                if (urlParamsIndex > -1)
-                {
-                    // This truncates the full path, not the suffix, so the earlier '/' trim is
-                    // discarded when a query is present: "a/b/page.html?x=1" becomes
-                    // "a/b/page.html".
-                    suffix = path.Remove(urlParamsIndex);
-                }
             }
             else
             {
