@@ -32,7 +32,6 @@ namespace Android.Content
     {
         NoHistory = 0x40000000,
         ClearTop = 0x04000000,
-        NewTask = 0x10000000,
     }
 
     public enum DialogButtonType
@@ -188,7 +187,6 @@ namespace Android.Content.PM
 
     public enum ScreenOrientation
     {
-        Unspecified = -1,
         Portrait = 1,
     }
 
@@ -214,7 +212,7 @@ namespace Android.Content.Res
         }
 
         /// <summary>A fixed phone screen.</summary>
-        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 3f, ScaledDensity = 3f, DensityDpi = 480 };
+        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics { WidthPixels = 1080, HeightPixels = 1920, Density = 3f };
 
         public string GetString(int id) => ResourceTable.Value("string", id);
 
@@ -224,7 +222,7 @@ namespace Android.Content.Res
         {
             var value = ResourceTable.Value("dimen", id);
             var unit = value.Length > 2 ? value.Substring(value.Length - 2) : "";
-            var number = float.Parse(unit == "px" || unit == "dp" || unit == "sp" ? value.Substring(0, value.Length - 2) : value, System.Globalization.CultureInfo.InvariantCulture);
+            var number = float.Parse(unit == "px" || unit == "dp" ? value.Substring(0, value.Length - 2) : value, System.Globalization.CultureInfo.InvariantCulture);
             return (int)(unit == "px" ? number : number * DisplayMetrics.Density + 0.5f);
         }
 

@@ -72,9 +72,5 @@ namespace Java.Interop
         public ExportAttribute()
         {
         }
-
-        public ExportAttribute(string name)
-        {
-        }
     }
 }

@@ -33,7 +33,6 @@ namespace Android.Util
     {
         Px = 0,
         Dip = 1,
-        Sp = 2,
     }
 
     public class DisplayMetrics : Java.Lang.Object
@@ -41,14 +40,12 @@ namespace Android.Util
         public int WidthPixels { get; set; }
         public int HeightPixels { get; set; }
         public float Density { get; set; }
-        public float ScaledDensity { get; set; }
-        public int DensityDpi { get; set; }
     }
 
     public static class TypedValue
     {
         public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) =>
-            unit == ComplexUnitType.Px ? value : value * (unit == ComplexUnitType.Dip ? metrics.Density : metrics.ScaledDensity);
+            unit == ComplexUnitType.Px ? value : value * metrics.Density;
     }
 }
 
@@ -91,7 +88,6 @@ namespace Android.Speech.Tts
     public enum OperationResult
     {
         Success = 0,
-        Error = -1,
     }
 }
 

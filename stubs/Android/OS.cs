@@ -43,12 +43,6 @@ namespace Android.OS
     /// <summary>Posts to the UI thread's looper.</summary>
     public class Handler : Java.Lang.Object
     {
-        public bool Post(Action action)
-        {
-            Phone.Looper.Post(_ => action(), null);
-            return true;
-        }
-
         public bool PostDelayed(Action action, long delayMillis)
         {
             Phone.Looper.PostAt(Phone.Looper.Now + delayMillis, _ => action(), null);

@@ -132,13 +132,9 @@ namespace Android.Support.V4.App
             _Activity = activity;
         }
 
-        public int BackStackEntryCount => _BackStack.Count;
-
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
         public Fragment FindFragmentByTag(string tag) => _Fragments.LastOrDefault(f => f.Tag == tag);
-
-        public void PopBackStack() => Phone.Looper.Post(_ => PopBackStackImmediate(), null);
 
         /// <summary>Pops back to the entry named name; null with PopBackStackInclusive empties the stack.</summary>
         public void PopBackStack(string name, int flags) => Phone.Looper.Post(_ =>

@@ -31,8 +31,6 @@ namespace Android.Webkit
 
     public enum MixedContentHandling
     {
-        AlwaysAllow = 0,
-        NeverAllow = 1,
         CompatibilityMode = 2,
     }
 

@@ -13,6 +13,7 @@ namespace Quaratia.Tests
             Assert.Contains("loginTextPassword EditText \"\" hint=\"Password\"", device.Start);
 
             Assert.StartsWith("activity: ForgotPasswordActivity", device.Send("click forgotPassword"));
+            device.Send("type forgotPasswordLayoutEmailX ");
             device.Send("click resetButton");
             Assert.Contains("message=\"Please enter the email address of your account.\"", device.Screen());
             device.Send("dialog neutral");

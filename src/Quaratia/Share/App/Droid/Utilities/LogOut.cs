@@ -68,7 +68,7 @@ namespace Quaratia.Share.App.Droid
             await ValdeRo.LogOut(keepLoginAsOffline: true);
             Toast.MakeText(activity, AxConstants.CONNECTION_ERROR, ToastLength.Long).Show();
             var intent = new Intent(activity, typeof(ValdeRoActivity));
-            intent.PutExtra("startup_as_local_key", true);
+            intent.PutExtra(ValdeRoActivity.STARTUP_AS_LOCAL_KEY, true);
             intent.PutExtra(AxActivity.RECONNECT_VALDERO_KEY, false);
             intent.SetFlags(ActivityFlags.ClearTop);
             activity.StartActivity(intent);
