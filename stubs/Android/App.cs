@@ -159,7 +159,8 @@ namespace Android.App
 
         public Window Window { get; } = new Window();
 
-        public bool IsShowing { get; private set; }
+        /// <summary>Showing is being among the phone's open dialogs, which also closes those of a destroyed activity.</summary>
+        public bool IsShowing => Phone.Dialogs.Contains(this);
 
         internal bool Cancelable = true;
 
@@ -183,23 +184,15 @@ namespace Android.App
         {
             if (!IsShowing)
             {
-                IsShowing = true;
-                Phone.Dialogs.Remove(this);
                 Phone.Dialogs.Add(this);
             }
         }
 
-        public void Hide()
-        {
-            IsShowing = false;
-            Phone.Dialogs.Remove(this);
-        }
+        public void Hide() => Phone.Dialogs.Remove(this);
 
         public void Dismiss()
         {
-            var wasOpen = Phone.Dialogs.Remove(this);
-            IsShowing = false;
-            if (wasOpen)
+            if (Phone.Dialogs.Remove(this))
             {
                 DismissEvent?.Invoke(this, EventArgs.Empty);
             }

@@ -34,7 +34,7 @@ namespace Android.Host
             var background = (string)element.Attribute(ANDROID + "background");
             if (background != null)
             {
-                view.Background = view.Resources.GetDrawable(ResourceTable.Id(background.Substring(1, background.IndexOf('/') - 1), background.Substring(background.IndexOf('/') + 1)));
+                view.Background = view.Resources.GetDrawable(Reference(background));
             }
             switch ((string)element.Attribute(ANDROID + "visibility"))
             {
@@ -50,7 +50,7 @@ namespace Android.Host
                 text.Text = Text((string)element.Attribute(ANDROID + "text"));
                 text.Hint = Text((string)element.Attribute(ANDROID + "hint"));
                 var drawables = new[] { "drawableLeft", "drawableTop", "drawableRight", "drawableBottom" }.Select(a => (string)element.Attribute(ANDROID + a))
-                    .Select(d => d == null ? null : view.Resources.GetDrawable(ResourceTable.Id("drawable", d.Substring("@drawable/".Length)))).ToArray();
+                    .Select(d => d == null ? null : view.Resources.GetDrawable(Reference(d))).ToArray();
                 text.SetCompoundDrawables(drawables[0], drawables[1], drawables[2], drawables[3]);
             }
             foreach (var child in element.Elements())
@@ -70,7 +70,10 @@ namespace Android.Host
                 ?? throw new InvalidOperationException($"Binary XML: error inflating class {name}");
         }
 
-        public static int IdOf(string value) => value == null ? 0 : ResourceTable.Id("id", value.Substring(value.IndexOf('/') + 1));
+        /// <summary>The id of a reference such as @+id/name, @drawable/name or @color/name.</summary>
+        private static int Reference(string value) => ResourceTable.Id(value.Substring(1, value.IndexOf('/') - 1).TrimStart('+'), value.Substring(value.IndexOf('/') + 1));
+
+        public static int IdOf(string value) => value == null ? 0 : Reference(value);
 
         public static string Text(string value) => value != null && value.StartsWith("@string/", StringComparison.Ordinal) ? ResourceTable.Value("string", value.Substring("@string/".Length)) : value;
     }

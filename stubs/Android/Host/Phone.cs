@@ -189,6 +189,9 @@ namespace Android.Host
             }
         }
 
+        /// <summary>The views on the screen, the topmost dialog's first.</summary>
+        private static IEnumerable<View> ShownTopmostFirst() => Windows().Reverse().SelectMany(ScreenPrinter.Shown);
+
         /// <summary>A view by id name: "name" or "name#N" for the Nth on the screen (from 1), the topmost dialog first.</summary>
         public static View Find(string idName)
         {
@@ -199,7 +202,7 @@ namespace Android.Host
                 throw new CommandException($"no id named {parts[0]}");
             }
             var number = parts.Length > 1 ? int.Parse(parts[1]) : 1;
-            return Windows().Reverse().SelectMany(ScreenPrinter.Shown).Where(v => v.Id == id).Skip(number - 1).FirstOrDefault()
+            return ShownTopmostFirst().Where(v => v.Id == id).Skip(number - 1).FirstOrDefault()
                 ?? throw new CommandException($"no view {idName} on the screen");
         }
 
@@ -292,7 +295,7 @@ namespace Android.Host
             }
         }
 
-        private static WebView WebView() => Windows().Reverse().SelectMany(ScreenPrinter.Shown).OfType<WebView>().FirstOrDefault() ?? throw new CommandException("no web view on the screen");
+        private static WebView WebView() => ShownTopmostFirst().OfType<WebView>().FirstOrDefault() ?? throw new CommandException("no web view on the screen");
 
         /// <summary>The page calls a JavaScript interface object; as on Android, on a thread other than the UI thread.</summary>
         public static void Js(string name, string method, string argument)

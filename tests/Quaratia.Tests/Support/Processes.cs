@@ -86,8 +86,6 @@ namespace Quaratia.Tests
                 info.ArgumentList.Add(arg);
             }
             _Process = Process.Start(info);
-            _Process.OutputDataReceived += (s, e) => { };
-            _Process.ErrorDataReceived += (s, e) => { };
             _Process.BeginOutputReadLine();
             _Process.BeginErrorReadLine();
             using (var client = new HttpClient())
