@@ -75,7 +75,7 @@ namespace GalreRo
             }
 
             // Truncates toward zero, so 99.9 percent reports as 99.
-            return (int)CURRENT_DOWNLOADS[prototypeId].PercentComplete;
+            return CURRENT_DOWNLOADS.TryGetValue(prototypeId, out DownloadInfo info) ? (int)info.PercentComplete : -1;
         }
 
         public static DownloadInfo GetDownloadInfo(Guid prototypeId)
@@ -85,7 +85,7 @@ namespace GalreRo
                 return null;
             }
 
-            return CURRENT_DOWNLOADS[prototypeId];
+            return CURRENT_DOWNLOADS.TryGetValue(prototypeId, out DownloadInfo info) ? info : null;
         }
 
         public static DownloadInfo GetUnzipInfo(Guid prototypeId)
@@ -95,7 +95,7 @@ namespace GalreRo
                 return null;
             }
 
-            return CURRENT_UNZIPPING[prototypeId];
+            return CURRENT_UNZIPPING.TryGetValue(prototypeId, out DownloadInfo info) ? info : null;
         }
 
         public static void AddToCurrentDownload(Guid prototypeId, DownloadInfo info)

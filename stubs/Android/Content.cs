@@ -135,6 +135,8 @@ namespace Android.Content
 
         public Intent PutExtra(string name, IParcelable[] value) => Put(name, value);
 
+        public void RemoveExtra(string name) => _Extras?.Values.Remove(name);
+
         public Intent PutExtras(Bundle extras)
         {
             foreach (var pair in extras.Values)

@@ -4,6 +4,11 @@ using System.Globalization;
 
 namespace Android.Graphics
 {
+    public enum Format
+    {
+        Translucent = -3
+    }
+
     public struct Color
     {
         private readonly int _Argb;

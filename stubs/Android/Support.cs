@@ -51,6 +51,8 @@ namespace Android.Support.V4.App
 
         public bool RetainInstance { get; set; }
 
+        public Bundle Arguments { get; set; }
+
         /// <summary>Added, with its view in a window on the screen.</summary>
         public bool IsVisible => Activity != null && View != null && View.Root.Owner != null;
 
@@ -412,7 +414,7 @@ namespace Android.Support.V4.Widget
 
         public event EventHandler Refresh;
 
-        public void SetColorSchemeColors(params int[] colors)
+        public void SetColorSchemeResources(params int[] colorResIds)
         {
         }
 

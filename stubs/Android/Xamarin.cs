@@ -95,7 +95,7 @@ namespace Xamarin.Auth
     }
 
     /// <summary>Accounts per service id, in a file in the data folder; the last saved comes first. Its tasks complete
-    /// synchronously, as callers block the UI thread on them.</summary>
+    /// synchronously.</summary>
     public static class SecureStorageAccountStore
     {
         private static string FileFor(string serviceId) => Path.Combine(Phone.DataDir, "accounts", serviceId + ".json");

@@ -39,7 +39,7 @@ IResult Refused(string message) => Results.Json(new { success = false, message }
 // Listings keep the names of the client's ResponseJsonObjects.
 IResult Listed(object listing) => Results.Json(new { success = true, data = listing }, new JsonSerializerOptions());
 
-// The client posts forms and falls back to the same fields as a GET query.
+// Fields are read from a posted form, or from the query of a GET.
 async Task<string> Field(HttpRequest request, string name) =>
     request.HasFormContentType ? (string)(await request.ReadFormAsync())[name] : (string)request.Query[name];
 

@@ -102,6 +102,7 @@ namespace Quaratia.Tests
             using var device = new DeviceProcess(Paths.NewFolder("phone"), server);
             device.Send("type loginLayoutEmail ada@example.com");
             device.Send("click forgotPassword");
+            device.Send("type forgotPasswordLayoutEmailX ada@example.com");
             device.Send("click resetButton");
             Assert.Contains("message=\"Instructions to reset your password were sent to ada@example.com.\"", device.Screen());
             device.Send("dialog neutral");

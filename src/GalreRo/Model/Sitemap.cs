@@ -56,7 +56,7 @@ namespace GalreRo.Model
         return authUrl.Insert(questIdx, pageUrl);
 
       if (oldPageUrl != pageUrl && oldPageUrl != "")
-        return authUrl.Replace(oldPageUrl, pageUrl);
+        return authUrl.Remove(slashIdx + 1, oldPageUrl.Length).Insert(slashIdx + 1, pageUrl);
       
       return authUrl;
     }

@@ -191,9 +191,10 @@ namespace GalreRo.Service
                 post.Headers.Add("Origin", RequestBuilder.Server);
                 return await CLIENT.SendAsync(post);
             }
-            catch
+            catch when (payload == null)
             {
-                // With no payload, the GET carries an empty query.
+                // Only a request with no payload falls back to a GET, with an empty query: a
+                // payload holds the login's credentials, which never go into a URL.
                 var args = payload == null ? new QueryParam[0] : payload.Select(p => new QueryParam(p.Key, p.Value)).ToArray();
                 var queryUrl = RequestBuilder.Get(url, args);
 
@@ -488,9 +489,7 @@ namespace GalreRo.Service
         {
             List<FileSystemEntry> returnEntries = new List<FileSystemEntry>();
             var tmp = listing.Filesystems.Select(x => new FileSystemEntry { FilesystemId = x.FilesystemId, Name = x.DisplayName, LastModifiedOn = x.CreatedOn }).ToList();
-            // "My Projects" sorts first. When either date is missing the comparer returns -1
-            // whatever the order of the arguments, so the result among such entries is not
-            // consistent.
+            // "My Projects" sorts first, then workspaces with no creation date, then the newest.
             tmp.Sort((x, y) =>
             {
                 if (x.Name == "My Projects")
@@ -498,7 +497,7 @@ namespace GalreRo.Service
                 if (y.Name == "My Projects")
                     return 1;
                 if (!x.LastModifiedOn.HasValue || !y.LastModifiedOn.HasValue)
-                    return -1;
+                    return x.LastModifiedOn.HasValue.CompareTo(y.LastModifiedOn.HasValue);
                 else
 
                     return DateTime.Compare(y.LastModifiedOn.Value, x.LastModifiedOn.Value);
@@ -560,14 +559,16 @@ namespace GalreRo.Service
                     new QueryParam("shortcutText", shortcut)
                     
                 );
-                var response = await CLIENT.GetAsync(url);
-                AxAssert.Do((int)response.StatusCode == 301 || (int)response.StatusCode == 301 || (int)response.StatusCode == 302);
+                using (var response = await CLIENT.GetAsync(url))
+                {
+                    AxAssert.Do((int)response.StatusCode == 301 || (int)response.StatusCode == 301 || (int)response.StatusCode == 302);
                     return new ShortcutDisplayInfo
                     {
                         Shortcut = shortcut,
                         AuthenticatedUrl = response.Headers.GetValues("Location").First(),
                         Sitemap = null
                     };
+                }
             }
             
         }
@@ -588,18 +589,24 @@ namespace GalreRo.Service
 
         public static async Task<ResponseObject> ForgotPassword(string email, string server = "")
         {
-            // The server is changed only for this request and reset to the default after the
-            // response is read; if the request throws, the reset does not happen.
+            // The server is changed only for this request and reset to the default afterwards,
+            // also when the request throws.
             RequestBuilder.Server = server;
             var url = RequestBuilder.Get("/user/RPForgotPassword");
             MultipartFormDataContent form = new MultipartFormDataContent();
             form.Add(new StringContent(email, Encoding.UTF8), "email");
-            using (var response = await CLIENT.PostAsync(url, form))
+            try
             {
-                var json = await response.Content.ReadAsStringAsync();
+                using (var response = await CLIENT.PostAsync(url, form))
+                {
+                    var json = await response.Content.ReadAsStringAsync();
+                    var respObj = JsonConvert.DeserializeObject<ResponseObject>(json);
+                    return respObj;
+                }
+            }
+            finally
+            {
                 RequestBuilder.Server = "";
-                var respObj = JsonConvert.DeserializeObject<ResponseObject>(json);
-                return respObj;
             }
         }
 

@@ -25,7 +25,7 @@ namespace GalreRo.Utils
             foreach (EventInfo eventInfo in _EventInfos.ToList())
             {
                 // Removes every entry equal to del, not only the first.
-                if (eventInfo.Target == null || eventInfo.Equals(del))
+                if ((eventInfo.Target == null && !eventInfo.IsStatic) || eventInfo.Equals(del))
                     _EventInfos.Remove(eventInfo);
             }
         }
@@ -35,11 +35,13 @@ namespace GalreRo.Utils
             // Iterates a copy so entries can be removed during the loop.
             foreach (EventInfo eventInfo in _EventInfos.ToList())
             {
-                // A handler whose target was collected is dropped instead of being called.
-                if (eventInfo.Target == null)
+                // A handler whose target was collected is dropped instead of being called; the
+                // target is read once, so it cannot be collected between the check and the call.
+                var target = eventInfo.Target;
+                if (target == null && !eventInfo.IsStatic)
                     _EventInfos.Remove(eventInfo);
                 else
-                    eventInfo.Invoke(sender, args);
+                    eventInfo.Invoke(target, sender, args);
             }
         }
 
@@ -56,17 +58,18 @@ namespace GalreRo.Utils
 
             public EventInfo(Delegate del)
             {
-                // A static handler has a null target, so it counts as dead and is removed on the
-                // next Invoke without being called.
+                // A static handler has a null target and is never dead.
                 TargetWeakRef = new WeakReference(del.Target);
                 Method = del.GetMethodInfo();
             }
 
             public object Target { get => TargetWeakRef.Target; }
 
-            public void Invoke(object sender, T args)
+            public bool IsStatic { get => Method.IsStatic; }
+
+            public void Invoke(object target, object sender, T args)
             {
-                Method.Invoke(Target, new object[] { sender, args });
+                Method.Invoke(target, new object[] { sender, args });
             }
 
             public bool Equals(Delegate other) => Target == other.Target && Method == other.GetMethodInfo();

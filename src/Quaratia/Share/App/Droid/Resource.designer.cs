@@ -13,7 +13,7 @@ namespace Quaratia.Share.App.Droid {
 		public partial class Animation {
 			
 			// aapt resource value: 0x7F010000
-			public const int abc_fade_out = 2130771968;
+			public const int abc_fade_in = 2130771968;
 			
 			// aapt resource value: 0x7F010001
 			public const int abc_slide_out_bottom = 2130771969;

@@ -31,8 +31,8 @@ namespace Quaratia.Share.App.Droid.Activity
             base.OnCreate(bundle);
             Window.SetSoftInputMode(SoftInput.AdjustResize | SoftInput.StateHidden);
 
-            // A restored instance state is read in place of the launching intent, so the values
-            // must also be present in the saved bundle for them to survive recreation.
+            // A restored instance state is read in place of the launching intent, so
+            // OnSaveInstanceState saves these values too.
             _Extras = bundle ?? Intent.Extras;
             if (_Extras != null)
             {
@@ -56,6 +56,15 @@ namespace Quaratia.Share.App.Droid.Activity
 
             SetContentView(Resource.Layout.loginLayout);
             InitializeLayout();
+        }
+
+        protected override void OnSaveInstanceState(Bundle outState)
+        {
+            base.OnSaveInstanceState(outState);
+            outState.PutString(LoginActivityBase.HOST_KEY, _Host);
+            outState.PutString(LoginActivityBase.SAML_URL_KEY, _SAMLUrl);
+            outState.PutBoolean(LoginActivityBase.IS_ACB_KEY, _IsACB);
+            outState.PutBoolean(LoginActivityBase.LDAP_ENABLED_KEY, _LDALEnabled);
         }
 
         private void InitializeLayout()

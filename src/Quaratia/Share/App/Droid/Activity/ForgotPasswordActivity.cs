@@ -103,9 +103,11 @@ namespace Quaratia.Share.App.Droid.Activity
             base.OnSaveInstanceState(outState);
 
             var emailEntry = FindViewById<EditText>(Resource.Id.forgotPasswordLayoutEmailX);
-            // Saves the current text under the same key OnCreate reads, so a rotated or recreated
-            // screen keeps what was typed.
+            // Saves the current text, the host and the server name under the keys OnCreate reads,
+            // so a rotated or recreated screen keeps what was typed and where it goes.
             outState.PutString(LoginActivityBase.EMAIL_INTENT_KEY, emailEntry.Text);
+            outState.PutString(LoginActivityBase.HOST_KEY, _Host);
+            outState.PutString(LoginActivityBase.SERVER_TYPE_NAME_KEY, _ServerTypeName);
         }
 
         private void BackToLoginView()

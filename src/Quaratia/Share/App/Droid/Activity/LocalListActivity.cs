@@ -155,9 +155,9 @@ namespace Quaratia.Share.App.Droid.Activity
                         toast.Show();
                         if (dialog != null)
                         {
-                            dialog.Hide();
+                            dialog.Dismiss();
                         }
-                        // The dialog is hidden before the screen is left, so it does not outlive
+                        // The dialog is dismissed before the screen is left, so it does not outlive
                         // the activity.
                         OnBackPressed();
                         return;
@@ -198,7 +198,7 @@ namespace Quaratia.Share.App.Droid.Activity
 
             if (dialog != null)
             {
-                dialog.Hide();
+                dialog.Dismiss();
             }
         }
 

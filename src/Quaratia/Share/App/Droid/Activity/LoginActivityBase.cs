@@ -86,6 +86,8 @@ namespace Quaratia.Share.App.Droid.Activity
                 if (extras.ContainsKey(SAML_ERROR_KEY))
                 {
                     ShowLoginAlert(extras.GetString(SAML_ERROR_KEY), Resources.GetString(Resource.String.saml_login_error));
+                    // Shown once: a later start of this screen does not repeat it.
+                    Intent.RemoveExtra(SAML_ERROR_KEY);
                 }
             }
         }
@@ -100,7 +102,7 @@ namespace Quaratia.Share.App.Droid.Activity
         protected async Task DoLogin(string email, TextView password, string server, string authToken, bool autoLogin = false,
             string encryptedPassword = "")
         {
-            // The dialog is hidden on every path below, including the SAML branch, which returns
+            // The dialog is dismissed on every path below, including the SAML branch, which returns
             // early.
             var progressDialog = ProgressDialog.Show(this, "Please wait...", "Logging in...", true);
             var result = await ValdeRo.DoLogin(email, password.Text, server, autoLogin, authToken, encryptedPassword);
@@ -112,7 +114,7 @@ namespace Quaratia.Share.App.Droid.Activity
                 // The password view is passed on so the SAML client can fill or clear it when the
                 // identity provider returns.
                 HandleSAML(server, result.SamlUrl, autoLogin, password, email, result.UserId);
-                progressDialog.Hide();
+                progressDialog.Dismiss();
                 return;
             }
 
@@ -147,7 +149,7 @@ namespace Quaratia.Share.App.Droid.Activity
                 EnableLogin();
             }
 
-            progressDialog.Hide();
+            progressDialog.Dismiss();
         }
 
         protected void DoSamlLogin(string host, string samlUrl, bool autoLogin, TextView passwordField)
@@ -158,7 +160,7 @@ namespace Quaratia.Share.App.Droid.Activity
             // The server is set after the web view starts loading; later requests go to this host.
             RequestBuilder.Server = host;
 
-            progressDialog.Hide();
+            progressDialog.Dismiss();
         }
 
         protected void HandleSAML(string host, string samlUrl, bool autoLogin, TextView passwordField,
@@ -338,13 +340,12 @@ namespace Quaratia.Share.App.Droid.Activity
 
                 try
                 {
-                    // this fails to hide on some phones
+                    // this fails to hide on some phones, which does not stop the login
                     HideSoftInput(HideSoftInputFlags.ImplicitOnly);
                 }
                 catch (Exception)
                 {
                     loginButton.Enabled = true;
-                    return;
                 }
 
                 // Disabled before the click so a repeated enter cannot start a second login;

@@ -89,6 +89,7 @@ namespace Quaratia.Share.App.Droid.Activity
 						// to the alert branch.
 						if (error.GetType () == typeof(WebException)) {
 							LogOut.NetworkErrorLogout (error, this);
+							return;
 						} else {
 							Insights.Report (error);
 							var builder = new AlertDialog.Builder (this);

@@ -132,6 +132,13 @@ namespace Quaratia.Share.App.Droid.Activity
 			Model.ShortcutSettings settings = Model.LocalData.LoadLocalSettings(Guid.Parse(_TargetPrototypeId));
 			if (_IsCloud) {
 				var row = FindViewById<Android.Widget.TableRow> (Resource.Id.row_download);
+				// Guards against adding a second click handler, because this method runs on every
+				// resume. Subscribing makes the row clickable, so it comes first.
+				if (!row.HasOnClickListeners)
+					row.Click += (sender, args) => {
+						ToggleDownload ();
+					};
+
 				if (settings != null) {
 					var textView = FindViewById<Android.Widget.TextView> (Resource.Id.downloadList3);
 					textView.Text = Resources.GetString (Resource.String.indicator_offline_made);
@@ -139,14 +146,6 @@ namespace Quaratia.Share.App.Droid.Activity
 					row.Background = Resources.GetDrawable (Resource.Color.White);
 					row.Clickable = false;
 				}
-
-
-				// Guards against adding a second click handler, because this method runs on every
-				// resume.
-				if (!row.HasOnClickListeners)
-					row.Click += (sender, args) => {
-						ToggleDownload ();
-					};
 
 				// Cloud prototypes take the status bar flag from their cloud settings, not from
 				// the offline copy.

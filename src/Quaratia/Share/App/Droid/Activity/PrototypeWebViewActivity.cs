@@ -495,6 +495,7 @@ namespace Quaratia.Share.App.Droid.Activity
 		protected override void OnDestroy()
 		{
 			_WebView?.ClearCache( true );
+			_WebView = null;
 			_PickerUploadMessage = null; // Just in case...
 
 			base.OnDestroy();
@@ -509,6 +510,7 @@ namespace Quaratia.Share.App.Droid.Activity
 				outState.PutString( Resources.GetString( Resource.String.mypref_webview_shortcut ), _ShortcutInfo.Shortcut );
 				outState.PutString( Resources.GetString( Resource.String.mypref_webview_targetprototypeid ), _TargetPrototypeId.ToString() );
 				outState.PutBoolean( Resources.GetString( Resource.String.mypref_webview_iscloud ), _IsCloud );
+				outState.PutBoolean( Resources.GetString( Resource.String.mypref_webview_isexpo ), _IsExpo );
 				outState.PutString( Resources.GetString( Resource.String.mypref_webview_url ), _PrototypeUrl );
 				outState.PutInt( Resources.GetString( Resource.String.mypref_webview_resourcedirversion ), _ResourceDirVersion );
 				outState.PutBoolean( RECONNECT_VALDERO_KEY, false );

@@ -119,6 +119,8 @@ namespace Quaratia.Share.App.Droid.Adapter
 			}
 			else {
 				view.SetBackgroundColor (_Context.Resources.GetColor (Resource.Color.White));
+				indicator.Visibility = ViewStates.Visible;
+				progress.Visibility = ViewStates.Visible;
 				options.Visibility = ViewStates.Gone;
 				options.Clickable = false;
 				_IsLocal [position] = false;
@@ -152,6 +154,10 @@ namespace Quaratia.Share.App.Droid.Adapter
 
 			if (_ViewItems [position] != null)
 				_ViewItems [position] = view;
+			// A recycled view no longer shows the row it was drawn for.
+			var oldPosition = _ViewItems.IndexOf (view);
+			if (oldPosition >= 0)
+				_ViewItems [oldPosition] = null;
 			_ViewItems [position] = view;
 
 			return view;

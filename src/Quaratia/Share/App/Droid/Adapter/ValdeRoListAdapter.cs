@@ -158,7 +158,7 @@ namespace Quaratia.Share.App.Droid.Adapter
 		public void OnBackPressed()
 		{
 			_Context.OnBackPressed();
-			_Context.OverridePendingTransition(Resource.Animation.abc_fade_out, Resource.Animation.abc_slide_out_bottom);
+			_Context.OverridePendingTransition(Resource.Animation.abc_fade_in, Resource.Animation.abc_slide_out_bottom);
 		}
 	}
 }

@@ -247,7 +247,7 @@ namespace Quaratia.Share.App.Droid.Fragment
                 // Added to the back stack so Back returns to the parent folder.
                 ft.AddToBackStack(Resource.Id.all_prototypes_fragment_name.ToString());
                 ft.Commit();
-                dialog.Hide();
+                dialog.Dismiss();
             }
             else
             {

@@ -115,7 +115,7 @@ namespace Quaratia.Share.App.Droid.Fragment
             else
             {
                 SetItemViewEnabled(convertView, true);
-                ListFragment.DisabledPoisitons.Remove(position);
+                ListFragment.DisabledPoisitons.RemoveAll(p => p == position);
             }
             // Progress 0 means nothing known yet, so the bar spins instead of showing 0%.
             SetProgressIndeterminate(holder, holder.ProgressBar.Progress == 0);

@@ -54,8 +54,8 @@ namespace Quaratia.Share.App.Droid.Fragment
             {
                 list.ItemClick += ListView_ItemClicked;
             }
-            // Hide rather than Dismiss; the caller still owns the dialog.
-            dialog?.Hide();
+            // The caller hands the dialog over; no one else dismisses it.
+            dialog?.Dismiss();
         }
 
         public override void OnResume()

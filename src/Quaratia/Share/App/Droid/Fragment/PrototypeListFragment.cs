@@ -73,7 +73,7 @@ namespace Quaratia.Share.App.Droid.Fragment
 			CheckPermissionAndLoad(dialog, false);
 
 			_MyRefresher = Activity.FindViewById<SwipeRefreshLayout>(Resource.Id.viewDocumentationRefresher);
-			_MyRefresher.SetColorSchemeColors(Resource.Color.refresherCircle1, Resource.Color.refresherCircle2, Resource.Color.refresherCircle3, Resource.Color.maroonCharcoal_light);
+			_MyRefresher.SetColorSchemeResources(Resource.Color.refresherCircle1, Resource.Color.refresherCircle2, Resource.Color.refresherCircle3, Resource.Color.maroonCharcoal_light);
 			_MyRefresher.Refresh += (o, args) =>
 			{
 				CheckPermissionAndLoad(null, true);

@@ -23,7 +23,7 @@ namespace Quaratia.Share.App.Droid.Fragment
 		public override View OnCreateView (LayoutInflater inflater, ViewGroup container, 
 			Bundle savedInstanceState)
 		{
-			View view = inflater.Inflate (Resource.Layout.SourceSwitcher, container, true);
+			View view = inflater.Inflate (Resource.Layout.SourceSwitcher, container, false);
 
 			ToggleButton cloudButton = view.FindViewById<ToggleButton> (Resource.Id.cloudToggle);
 			ToggleButton localButton = view.FindViewById<ToggleButton> (Resource.Id.localToggle);

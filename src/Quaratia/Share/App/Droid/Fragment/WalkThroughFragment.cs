@@ -15,7 +15,8 @@ namespace Quaratia.Share.App.Droid.Fragment
 	/// </summary>
 	public class WalkThroughFragment : Android.Support.V4.App.Fragment
 	{
-		private readonly int _Step;
+		private const string STEP_KEY = "step";
+		private int _Step;
 
 		public WalkThroughFragment()
 		{
@@ -25,11 +26,15 @@ namespace Quaratia.Share.App.Droid.Fragment
 		public WalkThroughFragment(int step)
 		{
 			_Step = step;
+			// The arguments are handed back to a fragment rebuilt with the default constructor.
+			Arguments = new Bundle();
+			Arguments.PutInt(STEP_KEY, step);
 		}
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container,
 		 Bundle savedInstanceState)
 		{
+			_Step = Arguments?.GetInt(STEP_KEY, _Step) ?? _Step;
 			var view = inflater.Inflate(Resource.Layout.walkthrough_item, container, false);
 			// The text is shrunk to fit only after layout, when the parent's size is known.
 			view.ViewTreeObserver.GlobalLayout += ViewTreeObserver_GlobalLayout;

@@ -51,7 +51,7 @@ namespace Quaratia.Share.App.Droid.Utilities
 
         private static AndroidDownloadInfo GetUnzipInfo(Guid id)
         {
-            return LocalManager.CURRENT_UNZIPPING.ContainsKey(id) ? LocalManager.CURRENT_UNZIPPING[id] as AndroidDownloadInfo : null;
+            return LocalManager.CURRENT_UNZIPPING.TryGetValue(id, out DownloadInfo info) ? info as AndroidDownloadInfo : null;
         }
 
         public static async Task StartDownload(LocalShortcutSettings local, LocalPrototypeListFragment activity)
@@ -282,9 +282,8 @@ namespace Quaratia.Share.App.Droid.Utilities
         public static ShortcutDisplayInfo GetShortcutDisplayInfo(LocalShortcutSettings settings)
         {
             var filePath = LocalManager.GetInfoFilePath(settings.TargetPrototypeId);
-            // The reader is never disposed, so the info file handle stays open until it is
-            // finalized. A missing file or bad JSON throws to the caller.
-            var json = File.OpenText(filePath).ReadToEnd();
+            // A missing file or bad JSON throws to the caller.
+            var json = File.ReadAllText(filePath);
             var sitemap = JsonConvert.DeserializeObject<Sitemap>(json);
             return new ShortcutDisplayInfo
             {

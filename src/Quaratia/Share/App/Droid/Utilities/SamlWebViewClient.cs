@@ -103,17 +103,19 @@ namespace Quaratia.Share.App.Droid.Utilities
                 }
 
                 Task<bool> setAuthTokenTask = GalreRo.Service.ValdeRo.SetCookie(_AuthToken, _Email, _Password, _UserId, _Server, _AutoLogin, true, "");
-                // Blocks the WebView callback thread until the cookie call finishes, because the
-                // override must return its decision synchronously.
-                System.Threading.Tasks.Task.WaitAll(setAuthTokenTask);
-                if (setAuthTokenTask.Result)
+                // The override returns its decision at once; the login goes on when the cookie call
+                // finishes, back on the UI thread, which is never blocked waiting for it.
+                _Activity.RunOnUiThread(async () =>
                 {
-                    _Activity.DoSuccessfulLogin(_PasswordTV);
-                }
-                else
-                {
-                    SamlAuthError("Could not connect to Quaratia Cloud");
-                }
+                    if (await setAuthTokenTask)
+                    {
+                        _Activity.DoSuccessfulLogin(_PasswordTV);
+                    }
+                    else
+                    {
+                        SamlAuthError("Could not connect to Quaratia Cloud");
+                    }
+                });
                 // Returning true stops the WebView from loading the token URL, whether the login
                 // succeeded or not.
                 return true;

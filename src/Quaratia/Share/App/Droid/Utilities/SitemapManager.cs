@@ -67,9 +67,9 @@ namespace Quaratia.Share.App.Droid.Utilities
             var questionIndex = suffix.IndexOf('?');
             var poundIndex = suffix.IndexOf('#');
 
-            // A query is cut first; for "p.html?a#b" this gives "p.html". A fragment is cut only
-            // when there is no '?'.
-            if (questionIndex > -1)
+            // The cut is at whichever of '?' and '#' comes first; for "p.html?a#b" and
+            // "p.html#b?a" this gives "p.html".
+            if (questionIndex > -1 && (poundIndex == -1 || questionIndex < poundIndex))
             {
                 suffix = suffix.Substring(0, questionIndex);
             }

@@ -39,10 +39,9 @@ namespace Quaratia.Share.App.Droid.Resources.CustomDrawable
         }
 
         /// <summary>
-        /// Returns the paint's alpha as the opacity value rather than one of the PixelFormat
-        /// constants.
+        /// The gradient's colours are partly transparent.
         /// </summary>
-        public override int Opacity => _Paint.Alpha;
+        public override int Opacity => (int)Format.Translucent;
 
         /// <summary>
         /// The gradient and both bands are rebuilt on every draw from the current bounds, so they
