@@ -195,8 +195,7 @@ namespace GalreRo.Service
             {
                 // Only a request with no payload falls back to a GET, with an empty query: a
                 // payload holds the login's credentials, which never go into a URL.
-                var args = payload == null ? new QueryParam[0] : payload.Select(p => new QueryParam(p.Key, p.Value)).ToArray();
-                var queryUrl = RequestBuilder.Get(url, args);
+                var queryUrl = RequestBuilder.Get(url);
 
                 var forms = new HttpRequestMessage()
                 {
