@@ -1,6 +1,3 @@
-using GalreRo.Service;
-
-
 namespace GalreRo.Model
 {
 	public enum AppleDevice
@@ -11,12 +8,5 @@ namespace GalreRo.Model
 		Phone6,
 		Phone6Plus,
 		Pad,
-	}
-
-	public enum BottomSpacing
-	{
-		None,
-		Nav,
-		Custom,
 	}
 }

@@ -1,0 +1,9 @@
+namespace GalreRo.Model
+{
+	public enum BottomSpacing
+	{
+		None,
+		Nav,
+		Custom,
+	}
+}
