@@ -20,16 +20,16 @@ namespace GalreRo.Model
     private static string SETTINGS_DB_FILE;
     public static readonly Guid INSTANCE_ID;
 
-    private static string GetDbFilePath(int db_version, Guid userId = default(Guid))
+    private static string GetDbFilePath(int dbVersion, Guid userId = default(Guid))
     {
       string dbDir = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
       if (userId != default(Guid))
       {
-        return Path.Combine(dbDir, string.Format("settings.{0}.{1}.db3", db_version, ValdeRo.UserId.ToString("N")));
+        return Path.Combine(dbDir, string.Format("settings.{0}.{1}.db3", dbVersion, ValdeRo.UserId.ToString("N")));
       }
       else
       {
-        return Path.Combine(dbDir, string.Format("settings.{0}.db3", db_version));
+        return Path.Combine(dbDir, string.Format("settings.{0}.db3", dbVersion));
       }
     }
     
@@ -129,8 +129,8 @@ namespace GalreRo.Model
       if (settings is LocalShortcutSettings)
       {
         // Older databases lack newer columns of LocalShortcutSettings, so add them here.
-        var p = from objectInfo in db.GetTableInfo(nameof(LocalShortcutSettings)) where objectInfo.Name == nameof(LocalShortcutSettings.ResourceDirVersion) select objectInfo;
-        if (!p.Any())
+        var resourceDirColumn = from objectInfo in db.GetTableInfo(nameof(LocalShortcutSettings)) where objectInfo.Name == nameof(LocalShortcutSettings.ResourceDirVersion) select objectInfo;
+        if (!resourceDirColumn.Any())
         {
           string command = "ALTER TABLE LocalShortcutSettings" + " ADD COLUMN " + nameof(LocalShortcutSettings.ResourceDirVersion) + " INT";
           db.Execute(command);

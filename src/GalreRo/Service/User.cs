@@ -31,16 +31,16 @@ namespace GalreRo.Service
     
     private static TripleDES GetProvider()
     {
-      using (MD5CryptoServiceProvider cryptoServiceProvider = new MD5CryptoServiceProvider())
+      using (MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider())
       {
-        cryptoServiceProvider.ComputeHash(Encoding.UTF8.GetBytes(""));
-        TripleDESCryptoServiceProvider cryptoServiceProvider1 = new TripleDESCryptoServiceProvider();
-        ((SymmetricAlgorithm) cryptoServiceProvider1).Key = ((HashAlgorithm) cryptoServiceProvider).ComputeHash(Encoding.UTF8.GetBytes(""));        
+        md5.ComputeHash(Encoding.UTF8.GetBytes(""));
+        TripleDESCryptoServiceProvider tripleDes = new TripleDESCryptoServiceProvider();
+        ((SymmetricAlgorithm) tripleDes).Key = ((HashAlgorithm) md5).ComputeHash(Encoding.UTF8.GetBytes(""));        
         
-        ((SymmetricAlgorithm) cryptoServiceProvider1).IV = BitConverter.GetBytes(-2342334238429342342L);
-        ((SymmetricAlgorithm) cryptoServiceProvider1).Mode = CipherMode.ECB;
-        ((SymmetricAlgorithm) cryptoServiceProvider1).Padding = PaddingMode.PKCS7;
-        return cryptoServiceProvider1;
+        ((SymmetricAlgorithm) tripleDes).IV = BitConverter.GetBytes(-2342334238429342342L);
+        ((SymmetricAlgorithm) tripleDes).Mode = CipherMode.ECB;
+        ((SymmetricAlgorithm) tripleDes).Padding = PaddingMode.PKCS7;
+        return tripleDes;
       }
     }
   }

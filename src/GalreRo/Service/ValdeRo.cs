@@ -487,9 +487,9 @@ namespace GalreRo.Service
         private static List<FileSystemEntry> GetFolder(ListingJs listing)
         {
             List<FileSystemEntry> returnEntries = new List<FileSystemEntry>();
-            var tmp = listing.Filesystems.Select(x => new FileSystemEntry { FilesystemId = x.FilesystemId, Name = x.DisplayName, LastModifiedOn = x.CreatedOn }).ToList();
+            var workspaces = listing.Filesystems.Select(x => new FileSystemEntry { FilesystemId = x.FilesystemId, Name = x.DisplayName, LastModifiedOn = x.CreatedOn }).ToList();
             // "My Projects" sorts first, then workspaces with no creation date, then the newest.
-            tmp.Sort((x, y) =>
+            workspaces.Sort((x, y) =>
             {
                 if (x.Name == "My Projects")
                     return -1;
@@ -501,7 +501,7 @@ namespace GalreRo.Service
 
                     return DateTime.Compare(y.LastModifiedOn.Value, x.LastModifiedOn.Value);
             });
-            returnEntries.AddRange(tmp);
+            returnEntries.AddRange(workspaces);
             returnEntries.AddRange(listing.Folders.OrderByDescending(x => x.CreatedOn).Select(x => new FileSystemEntry { FolderId = x.FolderId, Name = x.FolderName }).ToList());
             // Only shortcuts with state "Ok" and a target prototype are listed.
             returnEntries.AddRange(listing.Shortcuts.Where(x => x.TargetPrototypeId.HasValue && x.ShortcutState == "Ok").Select(x => new FileSystemEntry

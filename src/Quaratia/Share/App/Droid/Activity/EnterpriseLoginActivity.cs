@@ -17,7 +17,7 @@ namespace Quaratia.Share.App.Droid.Activity
         private Button _LoginButton;
         private string _Host;
         private bool _IsACB;
-        private bool _LDALEnabled;
+        private bool _LdapEnabled;
         private string _SAMLUrl;
         private Bundle _Extras;
 
@@ -50,7 +50,7 @@ namespace Quaratia.Share.App.Droid.Activity
                 }
                 if (_Extras.ContainsKey(LoginActivityBase.LDAP_ENABLED_KEY))
                 {
-                    _LDALEnabled = _Extras.GetBoolean(LoginActivityBase.LDAP_ENABLED_KEY);
+                    _LdapEnabled = _Extras.GetBoolean(LoginActivityBase.LDAP_ENABLED_KEY);
                 }
             }
 
@@ -64,7 +64,7 @@ namespace Quaratia.Share.App.Droid.Activity
             outState.PutString(LoginActivityBase.HOST_KEY, _Host);
             outState.PutString(LoginActivityBase.SAML_URL_KEY, _SAMLUrl);
             outState.PutBoolean(LoginActivityBase.IS_ACB_KEY, _IsACB);
-            outState.PutBoolean(LoginActivityBase.LDAP_ENABLED_KEY, _LDALEnabled);
+            outState.PutBoolean(LoginActivityBase.LDAP_ENABLED_KEY, _LdapEnabled);
         }
 
         private void InitializeLayout()
@@ -99,10 +99,10 @@ namespace Quaratia.Share.App.Droid.Activity
 
             // Overrides the hint set by the branch above, so "Username or Email" shows only when
             // the server is not ACB and LDAP is enabled.
-            EmailField.Hint = (_IsACB || !_LDALEnabled) ? "Email" : "Username or Email";
+            EmailField.Hint = (_IsACB || !_LdapEnabled) ? "Email" : "Username or Email";
                 
             TextView forgotPasswordTextView = FindViewById<TextView>(Resource.Id.forgotPasswordText);
-            if (_LDALEnabled)
+            if (_LdapEnabled)
             {
                 // LDAP accounts get no reset link, so the forgot-password option is hidden instead
                 // of wired up.

@@ -70,15 +70,15 @@ namespace Quaratia.Share.App.Droid.Activity
             subTitle.Text = "Enter the email that is associated with your " + _ServerTypeName + " account";
 
             //Back to email entry
-            var emailTitle = FindViewById<EditText>(Resource.Id.forgotPasswordLayoutEmailX);
+            var emailField = FindViewById<EditText>(Resource.Id.forgotPasswordLayoutEmailX);
 
             //If user entered email, populate forgot password's email field with their input
             if (_CurrentEmailInput.Any())
-                emailTitle.SetText(_CurrentEmailInput, TextView.BufferType.Editable);
+                emailField.SetText(_CurrentEmailInput, TextView.BufferType.Editable);
 
             // Any editor action on the email field, including the keyboard's done or send key,
             // acts as a tap on the reset button.
-            emailTitle.EditorAction += (sender, args) =>
+            emailField.EditorAction += (sender, args) =>
             {
                 FindViewById<Button>(Resource.Id.resetButton)?.CallOnClick();
             };
@@ -112,12 +112,12 @@ namespace Quaratia.Share.App.Droid.Activity
 
         private void BackToLoginView()
         {
-            var back_button = FindViewById<TextView>(Resource.Id.forgotPasswordBackButton);
+            var backButton = FindViewById<TextView>(Resource.Id.forgotPasswordBackButton);
 
             // Only binds when no listener exists, so running this twice does not add a second back
             // handler.
-            if (!back_button.HasOnClickListeners)
-                back_button.Click += (sender, e) =>
+            if (!backButton.HasOnClickListeners)
+                backButton.Click += (sender, e) =>
                 {
                     OnBackPressed();
                 };
@@ -125,10 +125,10 @@ namespace Quaratia.Share.App.Droid.Activity
 
         private void InitResetButton()
         {
-            var reset_button = FindViewById<Button>(Resource.Id.resetButton);
+            var resetButton = FindViewById<Button>(Resource.Id.resetButton);
             // The whole handler is wrapped because an exception escaping an async void event
             // handler would crash the app.
-            reset_button.Click += async (sender, e) =>
+            resetButton.Click += async (sender, e) =>
             {
                 try
                 {

@@ -57,7 +57,7 @@ namespace Quaratia.Share.App.Droid.Activity
 
             var refresher = FindViewById<Android.Support.V4.Widget.SwipeRefreshLayout>(Resource.Id.LocalRefresher);
             refresher.SetColorScheme(Resource.Color.QuaratiaBlue, Resource.Color.QuaratiaGreen, Resource.Color.QuaratiaOrange, Resource.Color.QuaratiaRed);
-            refresher.Refresh += (param, param2) =>
+            refresher.Refresh += (sender, e) =>
             {
                 LoadLocalPrototypes();
                 // Loading is synchronous, so the spinner can be cleared as soon as the reload

@@ -122,10 +122,10 @@ namespace Quaratia.Share.App.Droid.Activity
 
         private void FooterButtonController()
         {
-            var back_button = FindViewById<TextView>(Resource.Id.forgotPassword);
+            var forgotPasswordButton = FindViewById<TextView>(Resource.Id.forgotPassword);
             // The HasOnClickListeners checks stop repeated calls from stacking duplicate handlers.
-            if (!back_button.HasOnClickListeners)
-                back_button.Click += (sender, e) =>
+            if (!forgotPasswordButton.HasOnClickListeners)
+                forgotPasswordButton.Click += (sender, e) =>
                 {
                     try
                     {
@@ -143,9 +143,9 @@ namespace Quaratia.Share.App.Droid.Activity
                     }
                 };
 
-            var createnew_button = FindViewById<TextView>(Resource.Id.createAccount);
-            if (!createnew_button.HasOnClickListeners)
-                createnew_button.Click += async (sender, e) =>
+            var createAccountButton = FindViewById<TextView>(Resource.Id.createAccount);
+            if (!createAccountButton.HasOnClickListeners)
+                createAccountButton.Click += async (sender, e) =>
                 {
                     await Launcher.OpenAsync("https://portal.example/app/signup");
                 };

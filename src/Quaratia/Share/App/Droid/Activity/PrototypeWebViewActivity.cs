@@ -230,8 +230,8 @@ namespace Quaratia.Share.App.Droid.Activity
 			}
 			base.OnCreate( bundle );
 
-			string requiredFirstID = extras?.GetString( Resources.GetString( Resource.String.mypref_webview_targetprototypeid ) );
-			if ( String.IsNullOrEmpty( requiredFirstID ) )
+			string targetPrototypeId = extras?.GetString( Resources.GetString( Resource.String.mypref_webview_targetprototypeid ) );
+			if ( String.IsNullOrEmpty( targetPrototypeId ) )
 			{
 				var intent = new Intent( this, typeof( ValdeRoActivity ) );
 				intent.PutExtra( RECONNECT_VALDERO_KEY, false );
@@ -243,7 +243,7 @@ namespace Quaratia.Share.App.Droid.Activity
 
 			SetContentView( Droid.Resource.Layout.activity_prototype_webview );
 
-			_TargetPrototypeId = Guid.Parse( requiredFirstID );
+			_TargetPrototypeId = Guid.Parse( targetPrototypeId );
 			_IsCloud = extras.GetBoolean( Resources.GetString( Resource.String.mypref_webview_iscloud ), true );
 			_IsExpo = extras.GetBoolean( Resources.GetString( Resource.String.mypref_webview_isexpo ), false );
 			var intentShortcut = extras.GetString( Resources.GetString( Resource.String.mypref_webview_shortcut ) );

@@ -49,13 +49,13 @@ namespace Quaratia.Share.App.Droid.Activity
 
 			for ( int i = 0; i < PAGER_NUM; ++i )
 			{
-				var w = new Button( this );
+				var indicator = new Button( this );
 				var lparams = new LinearLayout.LayoutParams( buttonSize, buttonSize );
-				w.LayoutParameters = lparams;
-				w.Pressed = i == 0;
-				w.SetBackgroundResource( Quaratia.Share.App.Droid.Resource.Drawable.indicator_fragment );
-				AndroidController.UpdateViewMargins( w, buttonSize, 0, buttonSize, 0 );
-				layout.AddView( w );
+				indicator.LayoutParameters = lparams;
+				indicator.Pressed = i == 0;
+				indicator.SetBackgroundResource( Quaratia.Share.App.Droid.Resource.Drawable.indicator_fragment );
+				AndroidController.UpdateViewMargins( indicator, buttonSize, 0, buttonSize, 0 );
+				layout.AddView( indicator );
 			}
 
 			var next = FindViewById<TextView>( Droid.Resource.Id.button_next );

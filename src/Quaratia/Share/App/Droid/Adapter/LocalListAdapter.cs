@@ -105,15 +105,15 @@ namespace Quaratia.Share.App.Droid.Adapter
 				}
 				//Add onclick events
 				if (!options.HasOnClickListeners) {
-					EventHandler t= delegate {
+					EventHandler handler = delegate {
 						OpenSettingsActivity(item, position);
 					};
 					// Each call builds a new delegate, so this check never finds a match and the
 					// handler list keeps growing.
-					if (!_OptionMenuEvents.Contains(t))
-						_OptionMenuEvents.Add (t);
+					if (!_OptionMenuEvents.Contains(handler))
+						_OptionMenuEvents.Add (handler);
 					
-					options.Click += t;
+					options.Click += handler;
 				}
 
 			}
@@ -197,13 +197,13 @@ namespace Quaratia.Share.App.Droid.Adapter
 			// Rows still downloading or unzipping cannot open options.
 			if (!IsPrototypeLocal (item))
 				return;
-			var galleryInfo = Model.LocalData.LoadCloudSettings (item.Shortcut);
+			var cloudSettings = Model.LocalData.LoadCloudSettings (item.Shortcut);
 			var intent = new Intent (_Context, typeof(PrototypeOptionsActivity));
 			intent.PutExtra (_Context.Resources.GetString(Resource.String.local_name_key), item.Name);
 			intent.PutExtra (_Context.Resources.GetString(Resource.String.target_prototype_id), item.TargetPrototypeId.ToString());
 			intent.PutExtra (_Context.Resources.GetString(Resource.String.shortcut_key), item.Shortcut);
 			// The cloud settings are dereferenced here, so they must exist for every local entry.
-			intent.PutExtra (_Context.Resources.GetString(Resource.String.status_bar_key), galleryInfo.HideStatusBar);
+			intent.PutExtra (_Context.Resources.GetString(Resource.String.status_bar_key), cloudSettings.HideStatusBar);
 			// Opened for a result so a delete there can refresh this list.
 			_Context.StartActivityForResult (intent, 1);
 			_Context.OverridePendingTransition (Resource.Animation.right_to_left,Resource.Animation.slide_to_left);

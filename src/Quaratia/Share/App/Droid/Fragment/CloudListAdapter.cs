@@ -46,8 +46,8 @@ namespace Quaratia.Share.App.Droid.Fragment
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
-            var curLocal = (FileSystemEntry)GetEntry(position);
-            int viewType = GetViewTypeForItem(curLocal);
+            var curEntry = (FileSystemEntry)GetEntry(position);
+            int viewType = GetViewTypeForItem(curEntry);
             ListItemViewHolder holder;
             switch (viewType)
             {
@@ -67,7 +67,7 @@ namespace Quaratia.Share.App.Droid.Fragment
                     {
                         holder = (ListItemViewHolder)convertView.Tag;
                     }
-                    holder.Name.SetText(curLocal.Name, TextView.BufferType.Normal);
+                    holder.Name.SetText(curEntry.Name, TextView.BufferType.Normal);
                     break;
                 default:
                     //Viewable prototype view
@@ -87,11 +87,11 @@ namespace Quaratia.Share.App.Droid.Fragment
                         holder = (ListItemViewHolder)convertView.Tag;
                     }
 
-                    holder.Name.SetText(curLocal.Name, TextView.BufferType.Normal);
+                    holder.Name.SetText(curEntry.Name, TextView.BufferType.Normal);
 
-                    holder.Icon.SetImageResource(curLocal.IsTeamProject ? Resource.Drawable.ic_team : Resource.Drawable.ic_person);
+                    holder.Icon.SetImageResource(curEntry.IsTeamProject ? Resource.Drawable.ic_team : Resource.Drawable.ic_person);
 
-                    holder.Date.Text = curLocal.DateString;
+                    holder.Date.Text = curEntry.DateString;
 
                     // The row position is kept on the menu so the shared click handler knows which
                     // item was tapped.
@@ -107,7 +107,7 @@ namespace Quaratia.Share.App.Droid.Fragment
             }
             // Set for both layouts, after the switch, so every holder carries the current item's
             // shortcut.
-            holder.Shortcut = curLocal.Shortcut;
+            holder.Shortcut = curEntry.Shortcut;
             convertView.Tag = holder;
             return convertView;
         }

@@ -90,13 +90,13 @@ namespace Quaratia.Share.App.Droid.Fragment
                 }
                 else
                 {
-                    var test = LocalData.LoadLocalSettings(curLocal.TargetPrototypeId);
+                    var settings = LocalData.LoadLocalSettings(curLocal.TargetPrototypeId);
                     // The settings are gone, so the list is reloaded without this row.
-                    if(test == null)
+                    if(settings == null)
                     {
                         ListFragment.NotifyRefresh();
                     }
-                    else if (test.EncounteredError || !Directory.Exists(LocalManager.GetHtmlDir(curLocal.TargetPrototypeId)))
+                    else if (settings.EncounteredError || !Directory.Exists(LocalManager.GetHtmlDir(curLocal.TargetPrototypeId)))
                     {
                         // Entries with an error or no files left are removed, then the list is
                         // reloaded.
@@ -110,12 +110,12 @@ namespace Quaratia.Share.App.Droid.Fragment
             if (holder.ProgressBar.Progress < 120)
             {
                 SetItemViewEnabled(convertView, false);
-                ListFragment.DisabledPoisitons.Add(position);
+                ListFragment.DisabledPositions.Add(position);
             }
             else
             {
                 SetItemViewEnabled(convertView, true);
-                ListFragment.DisabledPoisitons.RemoveAll(p => p == position);
+                ListFragment.DisabledPositions.RemoveAll(p => p == position);
             }
             // Progress 0 means nothing known yet, so the bar spins instead of showing 0%.
             SetProgressIndeterminate(holder, holder.ProgressBar.Progress == 0);
@@ -143,7 +143,7 @@ namespace Quaratia.Share.App.Droid.Fragment
         /// </summary>
         public override bool IsEnabled(int position)
         {
-            return !ListFragment.DisabledPoisitons.Contains(position);
+            return !ListFragment.DisabledPositions.Contains(position);
         }
     }
 }

@@ -42,7 +42,7 @@ namespace Quaratia.Share.App.Droid.Fragment
         {
             // Rows report themselves disabled again while they are being bound, so the set starts
             // empty.
-            DisabledPoisitons.Clear();
+            DisabledPositions.Clear();
             var list = MyList;
             var prototypes = LocalData.GetAllLocalSettings().OrderByDescending(local => local.CreatedOn).ToList();
             Adapter = new LocalListAdapter(this, prototypes);

@@ -31,7 +31,7 @@ namespace Quaratia.Share.App.Droid.Fragment
 	{
 		public ListView MyList;
 		private SwipeRefreshLayout _MyRefresher;
-		public readonly List<int> DisabledPoisitons = new List<int>();
+		public readonly List<int> DisabledPositions = new List<int>();
 
 		protected ValdeRoListAdapter Adapter { get; set; }
 

@@ -54,14 +54,14 @@ namespace Quaratia.Share.App.Droid.Utilities
             return LocalManager.CURRENT_UNZIPPING.TryGetValue(id, out DownloadInfo info) ? info as AndroidDownloadInfo : null;
         }
 
-        public static async Task StartDownload(LocalShortcutSettings local, LocalPrototypeListFragment activity)
+        public static async Task StartDownload(LocalShortcutSettings local, LocalPrototypeListFragment fragment)
         {
             // Expects LocalManager to already hold a DownloadInfo for this id that is an
             // AndroidDownloadInfo; if it does not, info is null and the next line throws before
             // the try block.
             var info = GetAndroidDownloadInfo(local.TargetPrototypeId);
             info.Settings = local;
-            info.UiObjects = new DownloadUiObjects(activity);
+            info.UiObjects = new DownloadUiObjects(fragment);
             info.WebClient = new WebClient();
 
             // Enterprise servers authenticate with the session cookie, so it is copied onto the
@@ -77,12 +77,12 @@ namespace Quaratia.Share.App.Droid.Utilities
                 // the catch below removes it again if the lookup or the start fails.
                 LocalManager.AddToCurrentDownload(local.TargetPrototypeId, info);
 
-                var file = await ValdeRo.GetShortcutZipUrl(local.Shortcut);
+                var fileUrl = await ValdeRo.GetShortcutZipUrl(local.Shortcut);
                 var filePath = LocalManager.GetZipFilePath(local.TargetPrototypeId);
 
                 info.WebClient.DownloadProgressChanged += (sender, e) => { WebClient_DownloadProgressChanged(e, info); };
                 info.WebClient.DownloadFileCompleted += (sender, e) => { WebClient_DownloadFileCompleted(e, info); };
-                info.WebClient.DownloadFileAsync(new Uri(file), filePath);
+                info.WebClient.DownloadFileAsync(new Uri(fileUrl), filePath);
 
                 // A cancel here reaches DownloadFileCompleted with Cancelled set, which removes
                 // the entry and deletes partial files. The check is only whether the client is
@@ -127,20 +127,20 @@ namespace Quaratia.Share.App.Droid.Utilities
             };
         }
 
-        public static void ReconnectDownload(LocalShortcutSettings local, LocalPrototypeListFragment activity)
+        public static void ReconnectDownload(LocalShortcutSettings local, LocalPrototypeListFragment fragment)
         {
             if (LocalManager.IsPrototypeDownloading(local.TargetPrototypeId))
             {
-                GetAndroidDownloadInfo(local.TargetPrototypeId).UiObjects.Fragment = activity;
+                GetAndroidDownloadInfo(local.TargetPrototypeId).UiObjects.Fragment = fragment;
             }
         }
 
-        public static bool ReconnectUnzipping(LocalShortcutSettings local, LocalPrototypeListFragment activity)
+        public static bool ReconnectUnzipping(LocalShortcutSettings local, LocalPrototypeListFragment fragment)
         {
             var unzip = LocalManager.IsPrototypeUnzipping(local.TargetPrototypeId);
             if (unzip)
             {
-                GetUnzipInfo(local.TargetPrototypeId).UiObjects.Fragment = activity;
+                GetUnzipInfo(local.TargetPrototypeId).UiObjects.Fragment = fragment;
             }
 
             return unzip;
