@@ -26,6 +26,7 @@ namespace Android.Views
         Visible = 0,
         HideNavigation = 2,
         Fullscreen = 4,
+        ImmersiveSticky = 4096,
     }
 
     [Flags]

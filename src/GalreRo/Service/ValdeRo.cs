@@ -289,7 +289,7 @@ namespace GalreRo.Service
                             return new LoginResult
                             {
                                 Success = false,
-                                Message = "Sorry, your Quaratia Cloud Enterprise server needs an update before you can connect through this app."
+                                Message = AxConstants.ENTERPRISE_NEEDS_UPGRADE
                             };
                         }
                         else
@@ -540,7 +540,7 @@ namespace GalreRo.Service
                 {
                     // Redirects are not followed, so the signed link is read from the Location
                     // header; First throws if it is missing.
-                    AxAssert.Do((int)response.StatusCode == 301 || (int)response.StatusCode == 301 || (int)response.StatusCode == 302);
+                    AxAssert.Do(response.StatusCode == HttpStatusCode.MovedPermanently || response.StatusCode == HttpStatusCode.Redirect);
                     return new ShortcutDisplayInfo
                     {
                         Shortcut = shortcut,
@@ -560,7 +560,7 @@ namespace GalreRo.Service
                 );
                 using (var response = await CLIENT.GetAsync(url))
                 {
-                    AxAssert.Do((int)response.StatusCode == 301 || (int)response.StatusCode == 301 || (int)response.StatusCode == 302);
+                    AxAssert.Do(response.StatusCode == HttpStatusCode.MovedPermanently || response.StatusCode == HttpStatusCode.Redirect);
                     return new ShortcutDisplayInfo
                     {
                         Shortcut = shortcut,

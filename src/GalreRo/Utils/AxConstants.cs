@@ -27,7 +27,7 @@ namespace GalreRo.Utils
     public const string USED_ENTERPRISE_LOGIN = "com.quaratia.valdero.used_enterprise_login_last_time";
     public const string ACCOUNT_SERVER_ID =   "com.quaratia.valdero.normal";
     public const string ACCOUNT_SERVER_ENT_ID =   "com.quaratia.valdero.enterprise";
-    public const string ACCOUNT_SERVER_Key = "account_server";
+    public const string ACCOUNT_SERVER_KEY = "account_server";
     public const string ACCOUNT_PWD_KEY =   "account_password";
     public const string ACCOUNT_USERID_KEY =   "account_userid";
     public const string ACCOUNT_AUTHTOKEN_KEY =  "account_authtoken";

@@ -177,7 +177,7 @@ namespace Quaratia.Share.App.Droid.Activity
                         if (focused != null)
                         {
                             focused.ClearFocus();
-                            (GetSystemService(InputMethodService) as InputMethodManager)?.HideSoftInputFromWindow(focused.WindowToken, 0);
+                            (GetSystemService(InputMethodService) as InputMethodManager)?.HideSoftInputFromWindow(focused.WindowToken, HideSoftInputFlags.None);
                         }
                     };
                 }

@@ -134,7 +134,7 @@ namespace Quaratia.Share.App.Droid.Activity
                 if (ValdeRo.IsOffline)
                 {
                     var valdeRoIntent = new Intent(this, typeof(ValdeRoActivity));
-                    valdeRoIntent.PutExtra("startup_as_local_key", true);
+                    valdeRoIntent.PutExtra(ValdeRoActivity.STARTUP_AS_LOCAL_KEY, true);
                     valdeRoIntent.PutExtra(RECONNECT_VALDERO_KEY, false);
                     StartActivity(valdeRoIntent);
                     this.OverridePendingTransition(Resource.Animation.animate_enter, Resource.Animation.animate_leave);
@@ -230,7 +230,7 @@ namespace Quaratia.Share.App.Droid.Activity
                 var walkthroughIntent = new Intent(this, typeof(WalkthroughActivity));
                 // NoHistory keeps the walkthrough off the back stack once the user moves on.
                 walkthroughIntent.SetFlags(NoHistory);
-                walkthroughIntent.PutExtra("start_new_valderoactivity", true);
+                walkthroughIntent.PutExtra(WalkthroughActivity.FIRST_TIME, true);
                 StartActivity(walkthroughIntent);
                 OverridePendingTransition(Resource.Animation.animate_enter, Resource.Animation.animate_leave);
                 return;
@@ -362,7 +362,7 @@ namespace Quaratia.Share.App.Droid.Activity
 #pragma warning disable 618
             // API 21 added the asynchronous RemoveAllCookies; older versions only have the
             // deprecated call.
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 // Web view cookies are cleared so the next SAML attempt starts a fresh identity
                 // provider session.

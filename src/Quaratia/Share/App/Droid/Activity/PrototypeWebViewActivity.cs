@@ -23,6 +23,7 @@ using Quaratia.Share.App.Droid.Utilities;
 using GalreRo;
 using GalreRo.Model;
 using GalreRo.Service;
+using GalreRo.Utils;
 
 using Java.IO;
 using Java.Interop;
@@ -210,11 +211,11 @@ namespace Quaratia.Share.App.Droid.Activity
 		{
 			if ( _ResourceDirVersion.ToString().Length >= 5 )
 			{
-				return _ResourceDirVersion < 15940;
+				return _ResourceDirVersion < AxConstants.RP9_RESOURCE_DIR_FIVE_DIGIT;
 			}
 			else
 			{
-				return _ResourceDirVersion < 3600;
+				return _ResourceDirVersion < AxConstants.RP9_RESOURCE_DIR;
 			}
 		}
 
@@ -258,7 +259,7 @@ namespace Quaratia.Share.App.Droid.Activity
 				if ( ValdeRo.IsOffline )
 				{
 					var intent = new Intent( this, typeof( ValdeRoActivity ) );
-					intent.PutExtra( "startup_as_local_key", true );
+					intent.PutExtra( ValdeRoActivity.STARTUP_AS_LOCAL_KEY, true );
 					intent.PutExtra( RECONNECT_VALDERO_KEY, false );
 					intent.SetFlags( ActivityFlags.ClearTop );
 					StartActivity( intent );
@@ -296,8 +297,7 @@ namespace Quaratia.Share.App.Droid.Activity
 						var alert = builder.Create();
 						alert.Show();
 
-						var neutralButton = alert.GetButton( -3 )
-;
+						var neutralButton = alert.GetButton( ( int )DialogButtonType.Neutral );
 						alert.DismissEvent += ( object sender, EventArgs args ) =>
 						  {
 							  OnBackPressed();
@@ -672,7 +672,7 @@ namespace Quaratia.Share.App.Droid.Activity
 			uiOptions |= ( int )SystemUiFlags.Fullscreen;
 
 			// API 19 -- Immersive sticky mode
-			uiOptions |= 4096; // SystemUiFlags.ImmersiveSticky
+			uiOptions |= ( int )SystemUiFlags.ImmersiveSticky;
 
 			view.SystemUiVisibility = ( StatusBarVisibility )uiOptions;
 		}

@@ -67,7 +67,7 @@ namespace Quaratia.Share.App.Droid.Activity
 					  {
 						  Xamarin.Forms.DependencyService.Get<ISettingsStore>().SetShouldShowHelp( false );
 						  var intent = new Intent( this, typeof( ValdeRoActivity ) );
-						  intent.PutExtra( "reconnect_valdero_key", false );
+						  intent.PutExtra( AxActivity.RECONNECT_VALDERO_KEY, false );
 						  StartActivity( intent );
 						  OverridePendingTransition( Resource.Animation.fade_in, Resource.Animation.fade_out );
 					  }

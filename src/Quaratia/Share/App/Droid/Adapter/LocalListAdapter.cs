@@ -205,7 +205,7 @@ namespace Quaratia.Share.App.Droid.Adapter
 			// The cloud settings are dereferenced here, so they must exist for every local entry.
 			intent.PutExtra (_Context.Resources.GetString(Resource.String.status_bar_key), cloudSettings.HideStatusBar);
 			// Opened for a result so a delete there can refresh this list.
-			_Context.StartActivityForResult (intent, 1);
+			_Context.StartActivityForResult (intent, LocalListActivity.CHECK_IF_DELETE);
 			_Context.OverridePendingTransition (Resource.Animation.right_to_left,Resource.Animation.slide_to_left);
 		}
 	}

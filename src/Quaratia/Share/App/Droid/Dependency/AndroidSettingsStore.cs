@@ -7,6 +7,7 @@ using GalreRo;
 using GalreRo.Dependency;
 using GalreRo.Model;
 using GalreRo.Service;
+using GalreRo.Utils;
 using Xamarin.Auth;
 
 [assembly: Xamarin.Forms.Dependency(typeof(Quaratia.Share.App.Droid.Dependency.AndroidSettingsStore))]
@@ -55,7 +56,7 @@ namespace Quaratia.Share.App.Droid.Dependency
             {
                 // Android string sets have no order, so the most-recent-first ordering built here
                 // is not guaranteed to come back the same way when read.
-                var previous = prefs.GetStringSet("enterprise_server_list", new System.Collections.Generic.List<string>()).ToList();
+                var previous = prefs.GetStringSet(AxConstants.SERVER_LIST_KEY, new System.Collections.Generic.List<string>()).ToList();
                 if (previous.Contains(server))
                 {
                     previous.Remove(server);
@@ -75,12 +76,12 @@ namespace Quaratia.Share.App.Droid.Dependency
                 }
 
                 editor.PutString(server, username);
-                editor.PutStringSet("enterprise_server_list", previous);
-                editor.PutInt("last_used_login", clearSession ? NONE : ENTERPRISE);
+                editor.PutStringSet(AxConstants.SERVER_LIST_KEY, previous);
+                editor.PutInt(AxConstants.LAST_SESSION, clearSession ? NONE : ENTERPRISE);
             }
             else
             {
-                editor.PutInt("last_used_login", clearSession ? NONE : CLOUD);
+                editor.PutInt(AxConstants.LAST_SESSION, clearSession ? NONE : CLOUD);
             }
 
             editor.Commit();
@@ -100,46 +101,46 @@ namespace Quaratia.Share.App.Droid.Dependency
             {
                 Username = credentials.Username
             };
-            account.Properties.Add("account_password", credentials.Password);
-            account.Properties.Add("account_server", credentials.Server);
-            account.Properties.Add("account_userid", userId.ToString());
+            account.Properties.Add(AxConstants.ACCOUNT_PWD_KEY, credentials.Password);
+            account.Properties.Add(AxConstants.ACCOUNT_SERVER_KEY, credentials.Server);
+            account.Properties.Add(AxConstants.ACCOUNT_USERID_KEY, userId.ToString());
             // Concatenating with an empty string turns a null encrypted password into "".
-            account.Properties.Add("account_encrypted_password", credentials.EncryptedPassword + "");
+            account.Properties.Add(AxConstants.ACCOUNT_ENCRYPTED_KEY, credentials.EncryptedPassword + "");
 
             // The token key is left out when empty, which is why the getter checks ContainsKey
             // before reading it.
             if (credentials.AuthToken != null && credentials.AuthToken != "")
             {
-                account.Properties.Add("account_authtoken", credentials.AuthToken);
+                account.Properties.Add(AxConstants.ACCOUNT_AUTHTOKEN_KEY, credentials.AuthToken);
             }
-            await SecureStorageAccountStore.SaveAsync(account, "com.quaratia.valdero.normal");
+            await SecureStorageAccountStore.SaveAsync(account, AxConstants.ACCOUNT_SERVER_ID);
 
             SaveServer(credentials.Server, credentials.Username);
         }
 
         public async Task<Credentials> GetCredentials()
         {
-            var accounts = await SecureStorageAccountStore.FindAccountsForServiceAsync("com.quaratia.valdero.normal");
+            var accounts = await SecureStorageAccountStore.FindAccountsForServiceAsync(AxConstants.ACCOUNT_SERVER_ID);
             var account = accounts.FirstOrDefault();
             // With no stored account, every field is null except the encrypted password, which
             // becomes "". The password and server keys are indexed without a check, so an account
             // saved without them throws.
-            return new Credentials(account?.Username, account?.Properties["account_password"], account?.Properties["account_server"], account != null && account.Properties.ContainsKey("account_encrypted_password") ? account.Properties["account_encrypted_password"] : "",
-                account != null && account.Properties.ContainsKey("account_authtoken") ? account.Properties["account_authtoken"] : null);
+            return new Credentials(account?.Username, account?.Properties[AxConstants.ACCOUNT_PWD_KEY], account?.Properties[AxConstants.ACCOUNT_SERVER_KEY], account != null && account.Properties.ContainsKey(AxConstants.ACCOUNT_ENCRYPTED_KEY) ? account.Properties[AxConstants.ACCOUNT_ENCRYPTED_KEY] : "",
+                account != null && account.Properties.ContainsKey(AxConstants.ACCOUNT_AUTHTOKEN_KEY) ? account.Properties[AxConstants.ACCOUNT_AUTHTOKEN_KEY] : null);
         }
 
         public async Task<System.Tuple<Credentials, System.Guid>> GetCredentialsWithUserId()
         {
-            var accounts = await SecureStorageAccountStore.FindAccountsForServiceAsync("com.quaratia.valdero.normal");
+            var accounts = await SecureStorageAccountStore.FindAccountsForServiceAsync(AxConstants.ACCOUNT_SERVER_ID);
             var account = accounts.FirstOrDefault();
             var credentials = new Credentials(null, null, null, null, null);
             var userId = System.Guid.Empty;
 
             if (account != null)
             {
-                credentials = new Credentials(account.Username, account.Properties["account_password"],
-                    account.Properties["account_server"], null, null);
-                var userIdStr = account.Properties["account_userid"];
+                credentials = new Credentials(account.Username, account.Properties[AxConstants.ACCOUNT_PWD_KEY],
+                    account.Properties[AxConstants.ACCOUNT_SERVER_KEY], null, null);
+                var userIdStr = account.Properties[AxConstants.ACCOUNT_USERID_KEY];
 
                 // An empty id gives Guid.Empty; a value that is not a valid Guid makes Parse
                 // throw.
@@ -152,15 +153,15 @@ namespace Quaratia.Share.App.Droid.Dependency
         {
             var context = Xamarin.Forms.Forms.Context;
             var settings = PreferenceManager.GetDefaultSharedPreferences(context);
-            var lastSession = settings.GetInt("last_used_login", NONE);
-            var accounts = await SecureStorageAccountStore.FindAccountsForServiceAsync("com.quaratia.valdero.normal");
+            var lastSession = settings.GetInt(AxConstants.LAST_SESSION, NONE);
+            var accounts = await SecureStorageAccountStore.FindAccountsForServiceAsync(AxConstants.ACCOUNT_SERVER_ID);
             var account = accounts.FirstOrDefault();
             if (account != null)
             {
-                await SecureStorageAccountStore.RemoveAsync(account, "com.quaratia.valdero.normal");
+                await SecureStorageAccountStore.RemoveAsync(account, AxConstants.ACCOUNT_SERVER_ID);
             }
             var editor = settings.Edit();
-            editor.PutInt("last_used_login", NONE);
+            editor.PutInt(AxConstants.LAST_SESSION, NONE);
             editor.Commit();
         }
 
@@ -175,27 +176,27 @@ namespace Quaratia.Share.App.Droid.Dependency
             var prefs = PreferenceManager.GetDefaultSharedPreferences(Xamarin.Forms.Forms.Context);
             // The stored flag means "hide help", so it is inverted both here and in
             // SetShouldShowHelp, and help shows when nothing has been stored yet.
-            return !prefs.GetBoolean("com.quaratia.valdero.show_help", false);
+            return !prefs.GetBoolean(AxConstants.SHOULD_SKIP_TOUR, false);
         }
 
         public void SetShouldShowHelp(bool show)
         {
             var prefs = PreferenceManager.GetDefaultSharedPreferences(Xamarin.Forms.Forms.Context);
             var editor = prefs.Edit();
-            editor.PutBoolean("com.quaratia.valdero.show_help", !show);
+            editor.PutBoolean(AxConstants.SHOULD_SKIP_TOUR, !show);
             editor.Commit();
         }
 
         public SessionType GetLastSession()
         {
             var prefs = PreferenceManager.GetDefaultSharedPreferences(Xamarin.Forms.Forms.Context);
-            return (SessionType)prefs.GetInt("last_used_login", NONE);
+            return (SessionType)prefs.GetInt(AxConstants.LAST_SESSION, NONE);
         }
 
         public string[] GetServerList()
         {
             var prefs = PreferenceManager.GetDefaultSharedPreferences(Xamarin.Forms.Forms.Context);
-            return prefs.GetStringSet("enterprise_server_list", new System.Collections.Generic.List<string>()).ToArray();
+            return prefs.GetStringSet(AxConstants.SERVER_LIST_KEY, new System.Collections.Generic.List<string>()).ToArray();
         }
 
         public void OnInit(OperationResult status)

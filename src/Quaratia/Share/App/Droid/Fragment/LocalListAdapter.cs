@@ -62,9 +62,9 @@ namespace Quaratia.Share.App.Droid.Fragment
             SetProgressIndeterminate(holder, false);
             if (Directory.Exists(LocalManager.GetHtmlDir(curLocal.TargetPrototypeId)) && !LocalManager.IsPrototypeDownloading(curLocal.TargetPrototypeId) && !LocalManager.IsPrototypeUnzipping(curLocal.TargetPrototypeId))
             {
-                // 120 is the ready value: files are on disk and no download or unzip is running.
+                // PROGRESS_MAX is the ready value: files are on disk and no download or unzip is running.
                 // Only ready rows get the menu handler.
-                holder.ProgressBar.Progress = 120; 
+                holder.ProgressBar.Progress = PROGRESS_MAX; 
                 if (!holder.SettingsMenu.HasOnClickListeners)
                 {
                     holder.SettingsMenu.Click += OpenSettingsActivity;
@@ -105,9 +105,9 @@ namespace Quaratia.Share.App.Droid.Fragment
                     }
                 }
             }
-            // Anything below 120 (downloading, unzipping or waiting) disables the row; IsEnabled
+            // Anything below PROGRESS_MAX (downloading, unzipping or waiting) disables the row; IsEnabled
             // reads the same set.
-            if (holder.ProgressBar.Progress < 120)
+            if (holder.ProgressBar.Progress < PROGRESS_MAX)
             {
                 SetItemViewEnabled(convertView, false);
                 ListFragment.DisabledPositions.Add(position);

@@ -9,6 +9,7 @@ using Android.Content;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
+using Quaratia.Share.App.Droid.Adapter;
 using Quaratia.Share.App.Droid.Fragment;
 using GalreRo;
 using GalreRo.Model;
@@ -206,7 +207,7 @@ namespace Quaratia.Share.App.Droid.Utilities
                 await LocalManager.Unzip(info.Settings);
 
                 // Use -1 to indicate "processing" phase
-                info.PercentComplete = 120;
+                info.PercentComplete = ValdeRoListAdapter.PROGRESS_MAX;
 
                 info.UiObjects.Fragment?.RunOnUiThread(() =>
                 {

@@ -4,6 +4,7 @@ using Android.Widget;
 using System.Collections.Generic;
 using System;
 using System.Threading.Tasks;
+using GalreRo.Utils;
 
 namespace Quaratia.Share.App.Droid.Utilities
 {
@@ -83,7 +84,7 @@ namespace Quaratia.Share.App.Droid.Utilities
             // as a query key, counts as a failure.
             if (url.Contains(SAML_ERROR))
             {
-                SamlAuthError("Unable to authenticate account through identity provider. Please try again or contact your IT team for assistance.");
+                SamlAuthError(AxConstants.SAML_LOGIN_ERROR);
                 return true;
             }
 
@@ -113,7 +114,7 @@ namespace Quaratia.Share.App.Droid.Utilities
                     }
                     else
                     {
-                        SamlAuthError("Could not connect to Quaratia Cloud");
+                        SamlAuthError(AxConstants.CONNECTION_MESSAGE);
                     }
                 });
                 // Returning true stops the WebView from loading the token URL, whether the login
@@ -130,8 +131,8 @@ namespace Quaratia.Share.App.Droid.Utilities
             if (GalreRo.Service.ValdeRo.IsOffline)
             {
                 var intent = new Intent(_Activity, typeof(Activity.ValdeRoActivity));
-                intent.PutExtra("startup_as_local_key", true);
-                intent.PutExtra("reconnect_valdero_key", false);
+                intent.PutExtra(Activity.ValdeRoActivity.STARTUP_AS_LOCAL_KEY, true);
+                intent.PutExtra(Activity.AxActivity.RECONNECT_VALDERO_KEY, false);
                 _Activity.StartActivity(intent);
                 _Activity.OverridePendingTransition(Resource.Animation.hold, Resource.Animation.slide_out_right);
                 return;
