@@ -112,12 +112,12 @@ namespace GalreRo
 
         public static bool TryRemoveDownload(Guid id)
         {
-            return CURRENT_DOWNLOADS.TryRemove(id, out DownloadInfo info);
+            return CURRENT_DOWNLOADS.TryRemove(id, out _);
         }
 
         public static bool TryRemoveUnzip(Guid id)
         {
-            return CURRENT_UNZIPPING.TryRemove(id, out DownloadInfo info);
+            return CURRENT_UNZIPPING.TryRemove(id, out _);
         }
 
         /// <summary>

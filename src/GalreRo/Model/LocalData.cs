@@ -179,8 +179,7 @@ namespace GalreRo.Model
     {
       using (var db = Open())
       {
-        var settings = db.Query<LocalShortcutSettings>("select * from LocalShortcutSettings where Shortcut = ?", shortcut);
-        return settings;
+        return db.Query<LocalShortcutSettings>("select * from LocalShortcutSettings where Shortcut = ?", shortcut);
       }
     }
     
@@ -188,8 +187,7 @@ namespace GalreRo.Model
     {
       using (var db = Open())
       {
-        var settings = db.Find<LocalShortcutSettings>(prototypeId);
-        return settings;
+        return db.Find<LocalShortcutSettings>(prototypeId);
       }
     }
 
@@ -197,8 +195,7 @@ namespace GalreRo.Model
     {
       using (var db = Open())
       {
-        var settings = db.Table<LocalShortcutSettings>().Select(x => x).ToList();
-        return settings;
+        return db.Table<LocalShortcutSettings>().ToList();
       }
     }
     

@@ -68,9 +68,7 @@ namespace GalreRo.Service
                 return x;
             });
 
-            var retVal = $"{Server}{(resource)}?{query}";
-
-            return retVal;
+            return $"{Server}{resource}?{query}";
 
         }
     }

@@ -35,11 +35,11 @@ namespace GalreRo.Service
       {
         md5.ComputeHash(Encoding.UTF8.GetBytes(""));
         TripleDESCryptoServiceProvider tripleDes = new TripleDESCryptoServiceProvider();
-        ((SymmetricAlgorithm) tripleDes).Key = ((HashAlgorithm) md5).ComputeHash(Encoding.UTF8.GetBytes(""));        
+        tripleDes.Key = md5.ComputeHash(Encoding.UTF8.GetBytes(""));        
         
-        ((SymmetricAlgorithm) tripleDes).IV = BitConverter.GetBytes(-2342334238429342342L);
-        ((SymmetricAlgorithm) tripleDes).Mode = CipherMode.ECB;
-        ((SymmetricAlgorithm) tripleDes).Padding = PaddingMode.PKCS7;
+        tripleDes.IV = BitConverter.GetBytes(-2342334238429342342L);
+        tripleDes.Mode = CipherMode.ECB;
+        tripleDes.Padding = PaddingMode.PKCS7;
         return tripleDes;
       }
     }

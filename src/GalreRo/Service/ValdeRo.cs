@@ -199,7 +199,7 @@ namespace GalreRo.Service
 
                 var forms = new HttpRequestMessage()
                 {
-                    RequestUri = new System.Uri(queryUrl),
+                    RequestUri = new Uri(queryUrl),
                     Method = HttpMethod.Get,
                 };
                 return await CLIENT.SendAsync(forms);
@@ -260,7 +260,7 @@ namespace GalreRo.Service
                 {
                     // The result is not used; the server's cookies are stored through the
                     // handler's container.
-                    bool flag = response.Headers.TryGetValues(name: "set-cookie", out _);
+                    response.Headers.TryGetValues(name: "set-cookie", out _);
                     apiResult = await response.Content.ReadAsStringAsync();
                 }
 
@@ -375,9 +375,8 @@ namespace GalreRo.Service
                 // failed login.
                 AxAssert.Do(SetUserId(Guid.Parse(userId)), "Login successed but UserId was empty, db file paths wasn't set");
 
-                // The non-short-circuit | evaluates both sides; the result equals ||. Credentials
-                // from a plain auto-login are already saved and are not written again.
-                if (!autoLogin | samlLogin)
+                // Credentials from a plain auto-login are already saved and are not written again.
+                if (!autoLogin || samlLogin)
                 {
                     var settingsStore = DependencyService.Get<ISettingsStore>();
                     if (samlLogin)
@@ -455,8 +454,7 @@ namespace GalreRo.Service
                 var resp = await GetJsResponse<ListingJs>(RequestBuilder.Get("/fs/GetFolderContents", new[] { new QueryParam("folderId", folderId.ToString()), new QueryParam("isAjax", "true") }));
                 listing = resp.data;
             }
-            var folder = GetFolder(listing);
-            return folder;
+            return GetFolder(listing);
         }
 
         /// <summary>
@@ -466,8 +464,7 @@ namespace GalreRo.Service
         {
             using (var manageResponse = await CLIENT.GetAsync(requestUrl))
             {
-                var response = JsonConvert.DeserializeObject<ResponseObject<T>>(await manageResponse.Content.ReadAsStringAsync());
-                return response;
+                return JsonConvert.DeserializeObject<ResponseObject<T>>(await manageResponse.Content.ReadAsStringAsync());
             }
         }
 
@@ -599,8 +596,7 @@ namespace GalreRo.Service
                 using (var response = await CLIENT.PostAsync(url, form))
                 {
                     var json = await response.Content.ReadAsStringAsync();
-                    var respObj = JsonConvert.DeserializeObject<ResponseObject>(json);
-                    return respObj;
+                    return JsonConvert.DeserializeObject<ResponseObject>(json);
                 }
             }
             finally

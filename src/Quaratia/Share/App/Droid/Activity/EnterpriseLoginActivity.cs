@@ -79,7 +79,7 @@ namespace Quaratia.Share.App.Droid.Activity
             }
             if (_Host != null && _Host.Contains("http://"))
             {
-                serverTextView.Text = _Host.Substring(7);;
+                serverTextView.Text = _Host.Substring(7);
             }
 
             TextView titleTextView = FindViewById<TextView>(Resource.Id.titleText);

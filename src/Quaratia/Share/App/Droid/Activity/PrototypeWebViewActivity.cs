@@ -530,14 +530,14 @@ namespace Quaratia.Share.App.Droid.Activity
 		{
 			if ( enabled )
 			{
-				button.Enabled = ( true );
+				button.Enabled = true;
 				button.GetCompoundDrawables().
 						 First( b => b != null ).SetColorFilter( null );
 				button.SetTextColor( AndroidController.GetColor( this, Droid.Resource.Color.primaryDark ) );
 			}
 			else
 			{
-				button.Enabled = ( false );
+				button.Enabled = false;
 				button.GetCompoundDrawables().
 					   First( b => b != null ).SetColorFilter( AndroidController.GetColor( this, Droid.Resource.Color.lightGray ), PorterDuff.Mode.Multiply );
 				button.SetTextColor( AndroidController.GetColor( this, Droid.Resource.Color.lightGray ) );

@@ -111,8 +111,7 @@ namespace Quaratia.Share.App.Droid.Adapter
 
 			if (!holder.RelativeLayout.HasOnClickListeners)
 			{
-				var posCopy = position;
-				var axPage = _AxPages[posCopy];
+				var axPage = _AxPages[position];
 				// Push the nested page icon to the left
                 if (axPage.Depth != 0)
                 {
@@ -182,8 +181,7 @@ namespace Quaratia.Share.App.Droid.Adapter
 			{
 				return null;
 			}
-			int posCopy = position;
-			return _AxPages[posCopy].Page.Url;
+			return _AxPages[position].Page.Url;
 		}
 
 		public string GetPageName(int position)

@@ -57,7 +57,7 @@ namespace Quaratia.Share.App.Droid.Fragment
                     {
                         // The view holder is stored in Tag at the end of GetView, so recycled
                         // views always have one.
-                        convertView = ((Android.App.Activity)_Context).LayoutInflater.Inflate(Resource.Layout.listitem_folder, parent, false);
+                        convertView = _Context.LayoutInflater.Inflate(Resource.Layout.listitem_folder, parent, false);
                         holder = new ListItemViewHolder
                         {
                             Name = convertView.FindViewById<TextView>(Resource.Id.name)
@@ -73,7 +73,7 @@ namespace Quaratia.Share.App.Droid.Fragment
                     //Viewable prototype view
                     if (convertView == null) //Create
                     {
-                        convertView = ((Android.App.Activity)_Context).LayoutInflater.Inflate(Resource.Layout.listitem_prototype, parent, false);
+                        convertView = _Context.LayoutInflater.Inflate(Resource.Layout.listitem_prototype, parent, false);
                         holder = new ListItemViewHolder
                         {
                             Name = convertView.FindViewById<TextView>(Resource.Id.name),

@@ -39,7 +39,7 @@ namespace Quaratia.Share.App.Droid.Fragment
             //Viewable prototype view
             if (convertView?.Tag == null) //Create
             {
-                convertView = ((Android.App.Activity)_Context).LayoutInflater.Inflate(Resource.Layout.listitem_settings, parent, false);
+                convertView = _Context.LayoutInflater.Inflate(Resource.Layout.listitem_settings, parent, false);
                 holder = new ListItemViewHolder
                 {
                     Name = convertView.FindViewById<TextView>(Resource.Id.localName),

@@ -43,16 +43,15 @@ namespace Quaratia.Share.App.Droid.Fragment
             // Rows report themselves disabled again while they are being bound, so the set starts
             // empty.
             DisabledPositions.Clear();
-            var list = MyList;
             var prototypes = LocalData.GetAllLocalSettings().OrderByDescending(local => local.CreatedOn).ToList();
             Adapter = new LocalListAdapter(this, prototypes);
-            list.Adapter = Adapter;
+            MyList.Adapter = Adapter;
 
             UpdateEmptyMessage(prototypes.Count == 0, Resources.GetString(Resource.String.prototype_list_empty_local));
 
-            if (list.OnItemClickListener == null)
+            if (MyList.OnItemClickListener == null)
             {
-                list.ItemClick += ListView_ItemClicked;
+                MyList.ItemClick += ListView_ItemClicked;
             }
             // The caller hands the dialog over; no one else dismisses it.
             dialog?.Dismiss();

@@ -108,8 +108,7 @@ namespace Quaratia.Share.App.Droid.Fragment
 
 		public static WalkThroughFragment GetFragmentStep(int step)
 		{
-			var frag = new WalkThroughFragment(step);
-			return frag;
+			return new WalkThroughFragment(step);
 		}
 	}
 }

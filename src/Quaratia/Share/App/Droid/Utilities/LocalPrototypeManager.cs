@@ -190,8 +190,7 @@ namespace Quaratia.Share.App.Droid.Utilities
             });
 
             // Unzip
-            var dl = LocalManager.TryRemoveDownload(info.Settings.TargetPrototypeId);
-            if (dl)
+            if (LocalManager.TryRemoveDownload(info.Settings.TargetPrototypeId))
             {
                 LocalManager.AddToCurrentUnzip(info.Settings.TargetPrototypeId, info);
                 // Not awaited: an exception from the unzip is rethrown into a task that nobody
