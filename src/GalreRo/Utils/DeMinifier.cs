@@ -212,11 +212,11 @@ namespace GalreRo.Utils
                 // including, the next ")".
                 if(readValue.StartsWith("new Date"))
                 {
-                    int parenIndex = readValue.IndexOf(".");
-                    if (parenIndex >= 0)
+                    int dotIndex = readValue.IndexOf(".");
+                    if (dotIndex >= 0)
                     {
-                        int parenCloseIndex = readValue.IndexOf(')', parenIndex);
-                        readValue = readValue.Remove(parenIndex, parenCloseIndex - parenIndex);
+                        int parenCloseIndex = readValue.IndexOf(')', dotIndex);
+                        readValue = readValue.Remove(dotIndex, parenCloseIndex - dotIndex);
                     }
                 }
 

@@ -99,14 +99,14 @@ namespace Quaratia.Share.App.Droid.Activity
 							builder.SetMessage (GetString (Resource.String.networkErrorNavigateShortcutNT));
 							var alert = builder.Create ();
 							alert.Show ();
-							var btnNeg = alert.GetButton ((int)DialogButtonType.Neutral);
+							var neutralButton = alert.GetButton ((int)DialogButtonType.Neutral);
 							// Dismissing the alert in any way leaves the activity through
 							// OnBackPressed.
 							alert.DismissEvent += delegate(object senderInner, EventArgs args) {
 								OnBackPressed ();
 							};
 
-							btnNeg.Click += delegate(object senderInner, EventArgs args) {
+							neutralButton.Click += delegate(object senderInner, EventArgs args) {
 								alert.Dismiss ();
 							};
 							// This returns before the adapter is created, so the drawer stays
