@@ -69,32 +69,17 @@ namespace GalreRo
         /// </summary>
         public static int GetDownloadProgress(Guid prototypeId)
         {
-            if (!IsPrototypeDownloading(prototypeId))
-            {
-                return -1;
-            }
-
             // Truncates toward zero, so 99.9 percent reports as 99.
             return CURRENT_DOWNLOADS.TryGetValue(prototypeId, out DownloadInfo info) ? (int)info.PercentComplete : -1;
         }
 
         public static DownloadInfo GetDownloadInfo(Guid prototypeId)
         {
-            if (!CURRENT_DOWNLOADS.ContainsKey(prototypeId))
-            {
-                return null;
-            }
-
             return CURRENT_DOWNLOADS.TryGetValue(prototypeId, out DownloadInfo info) ? info : null;
         }
 
         public static DownloadInfo GetUnzipInfo(Guid prototypeId)
         {
-            if (!CURRENT_UNZIPPING.ContainsKey(prototypeId))
-            {
-                return null;
-            }
-
             return CURRENT_UNZIPPING.TryGetValue(prototypeId, out DownloadInfo info) ? info : null;
         }
 
