@@ -258,9 +258,7 @@ namespace GalreRo.Service
 
                 using (var response = await PostGetRequestFallback(url: url, payload: payload))
                 {
-                    // The result is not used; the server's cookies are stored through the
-                    // handler's container.
-                    response.Headers.TryGetValues(name: "set-cookie", out _);
+                    // The server's cookies are stored through the handler's container.
                     apiResult = await response.Content.ReadAsStringAsync();
                 }
 
